@@ -1,0 +1,9 @@
+using Lib.GameEngine.States;
+using UnityEngine;
+
+namespace Zalriro.GameView.Audio
+{
+    public class GVIngameMusics : GameBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Lib.GameEngine.States;
+
+namespace Zalriro.GameView
+{
+	public class GVTutorial : PausableBehaviour {
+
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Zalriro.GameView
+{
+	public class GVTutorialPreview : GVTutorial
+	{
+
+		public Animator _animator;
+
+		public void Launch(){
+			this._animator.SetTrigger("Preview");
+		}
+	
+	}
+}

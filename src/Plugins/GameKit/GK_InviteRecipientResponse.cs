@@ -1,0 +1,1 @@
+public enum GK_InviteRecipientResponse { Accepted, Declined, Failed, Incompatible, UnableToConnect, NoAnswer }

@@ -1,0 +1,1 @@
+public enum GK_PhotoSize { GKPhotoSizeSmall, GKPhotoSizeNormal }

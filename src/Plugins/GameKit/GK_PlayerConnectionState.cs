@@ -1,0 +1,1 @@
+public enum GK_PlayerConnectionState { Unknown, Connected, Disconnected }

@@ -1,0 +1,7 @@
+using Lib.GameEngine.States;
+
+namespace Zalriro.GameLogic.Interactive.Steam {
+	public class GVRail : PausableBehaviour {
+
+	}
+}
