@@ -1,7 +1,5 @@
 using UnityEngine;
 using Zalriro.GameLogic;
-using Lib.GameEngine.Audio;
-using Lib.GameEngine.Static;
 
 namespace Zalriro.GameView.Menu
 {

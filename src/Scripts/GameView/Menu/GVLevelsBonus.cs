@@ -4,7 +4,6 @@ using Zalriro.GameData;
 using Zalriro.GameData.Models;
 using Zalriro.GameLogic;
 using Lib.GameEngine.States;
-using Lib.Utils.Json;
 using UnityEngine;
 
 namespace Zalriro.GameView.Menu

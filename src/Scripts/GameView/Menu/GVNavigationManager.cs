@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Zalriro.GameLogic;
-using Ft2dprefabUnity.Script.Layout;
 using Lib.GameEngine.States;
 using Lib.Utils;
-using tk2dGui.Layout;
 using UnityEngine;
 
 namespace Zalriro.GameView.Menu

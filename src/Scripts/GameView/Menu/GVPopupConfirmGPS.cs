@@ -1,13 +1,8 @@
 using System;
 using Zalriro.GameData;
 using UnityEngine;
-using Lib.GameServices.Friends;
-using Lib.GameEngine.SavedGames;
-using Lib.GameEngine.Network;
-using Lib.GameEngine.GameData;
 using Zalriro.GameData.Models;
 using Lib.Utils;
-using Lib.GameEngine.SavedGames.Platforms;
 
 namespace Zalriro.GameView.Menu
 {

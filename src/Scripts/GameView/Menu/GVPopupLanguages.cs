@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Lib.GameServices.Facebook;
 using Lib.Localization;
 using Lib.Utils;
-using Lib.Utils.Network;
 using UnityEngine;
-using Lib.GameLogic.Avatar;
 
 namespace Zalriro.GameView.Menu
 {

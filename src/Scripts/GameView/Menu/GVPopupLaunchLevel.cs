@@ -1,6 +1,5 @@
 using System;
 using Lib.GameEngine.States;
-using Lib.Utils.Paralax;
 using UnityEngine;
 using Lib.Utils.Timer;
 

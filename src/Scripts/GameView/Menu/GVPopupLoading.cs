@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lib.GameEngine.Network;
 using Lib.Utils.Timer;
 using Lib.Utils;
 

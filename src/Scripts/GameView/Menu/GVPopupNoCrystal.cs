@@ -1,8 +1,5 @@
 using System;
-using Lib.GameServices.IAP.Platforms;
-using Lib.GameEngine;
 using Zalriro.GameLogic;
-using Lib.GameServices.IAP;
 using UnityEngine;
 
 namespace Zalriro.GameView.Menu

@@ -1,4 +1,3 @@
-using Zalriro.GameView.Game;
 using UnityEngine;
 
 namespace Zalriro.GameView.Menu

@@ -1,10 +1,7 @@
-using Lib.Game;
 using Lib.GameEngine.States;
-using Lib.InGame.ColliderUtils;
 using Lib.InGame.FX.Tween;
 using Lib.Utils;
 using UnityEngine;
-using Lib.GameEngine.Sound;
 
 
 namespace Zalriro.GameLogic

@@ -1,10 +1,6 @@
 using Zalriro.GameLogic;
 using Zalriro.GameView.HUD;
-using Zalriro.System;
-using DG.Tweening;
 using Lib.Localization;
-using Lib.System;
-using Lib.UI;
 using Lib.Utils;
 using UnityEngine;
 

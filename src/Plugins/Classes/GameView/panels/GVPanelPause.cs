@@ -1,6 +1,5 @@
 using Zalriro.GameLogic;
 using Lib.Localization;
-using Lib.UI;
 using Lib.Utils;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using DG.Tweening;
 using Lib.Utils;
 
 namespace Zalriro.GameView.HUD

@@ -1,12 +1,6 @@
-using Zalriro.GameLogic.MavenGameLogic;
-using Zalriro.GameState;
-using Zalriro.Network;
-using Zalriro.System;
 using Lib.Utils;
 using UnityEngine;
 using Lib.Localization;
-using Lib.UI;
-using DG.Tweening;
 
 namespace Zalriro.GameView.HUD
 {

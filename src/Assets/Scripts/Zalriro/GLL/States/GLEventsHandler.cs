@@ -3,7 +3,6 @@ using Zalriro.GameData.States;
 using Zalriro.GameLogic.Interfaces;
 using Lib.GameEngine.States;
 using Lib.Utils;
-using Lib.Utils.Extensions;
 using System;
 
 namespace Zalriro.GameLogic.States

@@ -1,7 +1,6 @@
 using Zalriro.GameData;
 using Zalriro.GameData.Interfaces;
 using Lib.GameEngine.States;
-using Lib.Utils.Extensions;
 using System;
 using UnityEngine;
 using Shared;

@@ -1,9 +1,7 @@
 using Zalriro.GameLogic;
 using Zalriro.GameLogic.Managers;
 using Zalriro.GameView.States;
-using Lib.GameEngine.Sound;
 using Lib.GameEngine.States;
-using Lib.Sound;
 using Lib.Utils.Timer;
 using System;
 using UnityEngine;

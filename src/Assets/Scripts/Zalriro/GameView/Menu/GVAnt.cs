@@ -4,10 +4,6 @@ using Lib.Utils.Timer;
 using Lib.GameEngine.States;
 using Zalriro.GameLogic.Managers;
 using Zalriro.GameData.Models;
-using Zalriro.GameData.Services;
-using Lib.GameEngine.Sound;
-using Lib.InGame.ColliderUtils;
-using Lib.InGame.Physics.Engine;
 using Zalriro.GameLogic.Interactive;
 
 

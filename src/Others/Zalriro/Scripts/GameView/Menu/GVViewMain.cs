@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lib.GameEngine;
 using Zalriro.Config;
 using Zalriro.GameLogic;
 namespace Zalriro.GameView.Menu

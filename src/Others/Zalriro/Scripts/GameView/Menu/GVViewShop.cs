@@ -1,14 +1,11 @@
 using UnityEngine;
 using System.Text;
-using Lib.GameEngine;
-using Lib.Tools;
 using Soomla.Store;
 using Soomla;
 using System.Collections.Generic;
 using System.Globalization;
 using Action = Lib.Tools.Action;
 using System.Linq;
-using Lib.SoundEngine;
 
 
 namespace Zalriro.GameView.Menu

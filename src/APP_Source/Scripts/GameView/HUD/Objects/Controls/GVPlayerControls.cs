@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Lib.InGame.FX.Tween;
 using Zalriro.GameLogic;
-using Lib.GameEngine.Inputs.Events;
 
 namespace Zalriro.GameView.HUD.Controls
 {	

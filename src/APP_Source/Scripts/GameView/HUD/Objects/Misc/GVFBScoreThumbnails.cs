@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Lib.GameEngine.Inputs.Interactions;
 using Zalriro.GameLogic;
-using Lib.GameEngine;
 
 namespace Zalriro.GameView.HUD.Misc {	
 	public class GVFBScoreThumbnails : Lib.GameEngine.States.GameBehaviour {

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Lib.GameEngine.Inputs.Interactions;
 using Zalriro.GameLogic;
-using Lib.GameEngine;
 using Lib.InGame.FX.Tween;
 using Lib.Utils.Timer;
 using Lib.InGame.FX;

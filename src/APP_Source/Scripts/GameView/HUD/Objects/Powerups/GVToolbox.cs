@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Lib.GameEngine.Inputs.Interactions;
 using Zalriro.GameLogic;
-using Lib.GameEngine;
 
 namespace Zalriro.GameView.HUD.Powerups {	
 	public class GVToolbox : Lib.GameEngine.States.GameBehaviour {

@@ -6,13 +6,8 @@ using Lib.InGame.Collectables;
 
 using Zalriro.Config;
 using Zalriro.Utils;
-using Zalriro.GameController.Hero;
-using Zalriro.Monetization.Ad;
 using Zalriro.GameView.Hero;
-using Zalriro.GameView.IG;
 using Lib.GameEngine.States;
-using Lib.Services.App;
-using Lib.Services.Ad;
 using Lib.InGame.FX;
 
 namespace Zalriro.GameLogic

@@ -1,4 +1,3 @@
-using Zalriro.GameView.HUD.Elements;
 using Lib.GameEngine.States;
 using Lib.Utils;
 using Lib.Utils.Timer;

@@ -1,7 +1,5 @@
 using Lib.GameEngine.States;
 using Lib.GameEngine.Inputs.Interactions;
-using Lib.GameEngine.Inputs.Touch;
-using Lib.GameEngine.Inputs.Touch.Interactions;
 using UnityEngine;
 
 namespace Zalriro.GameView.HUD.Controls

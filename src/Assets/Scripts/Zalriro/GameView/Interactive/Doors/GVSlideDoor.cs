@@ -1,12 +1,7 @@
 using UnityEngine;
 using Lib.GameEngine.States;
-using Lib.Game;
-using Lib.InGame.ColliderUtils;
-using Lib.GameEngine.Manager;
 using Zalriro.GameLogic;
 using Zalriro.GameLogic.Interactive;
-using Zalriro.GameLogic.Interactive.InteractiveItem;
-using Zalriro.GameLogic.Interactive.Trigger;
 using Zalriro.GameLogic.Interactive.Doors;
 
 namespace Zalriro.GameView.Interactive.Doors

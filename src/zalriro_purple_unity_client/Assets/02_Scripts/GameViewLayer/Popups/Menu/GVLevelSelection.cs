@@ -6,13 +6,10 @@ using Zalriro.GameData.Models;
 using Zalriro.GameLogic;
 using Zalriro.Config;
 using Lib.GameEngine.States;
-using Lib.GameEngine.Screens;
-using Lib.UI.Buttons;
 using System.Collections.Generic;
 using System.Linq;
 using Lib.Utils.Timer;
 using Zalriro.Audio;
-using Lib.Utils.SceneManagement;
 
 namespace Zalriro.GameView.Menu
 {

@@ -1,0 +1,2 @@
+// Stand-in for UnityEngine: placeholder
+namespace UnityEngine { public class Placeholder {} }
