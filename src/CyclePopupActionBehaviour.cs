@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
 
-public enum ConfirmPopupAction { Close, Confirm }
+public enum ConfirmPopupAction { Close, Confirm, Cancel }
 
 #pragma warning restore 1591

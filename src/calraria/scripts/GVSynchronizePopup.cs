@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Zalriro.GameLogic;
-using Zalriro.GameLogic.Data;
 
 namespace Zalriro.GameView.Menu
 {

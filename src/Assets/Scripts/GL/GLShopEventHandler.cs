@@ -8,7 +8,6 @@ namespace Zalriro.GameLogic {
 
 		public GLShopEventHandler() {
 			StoreEvents.OnMarketPurchase += onMarketPurchase;
-			StoreEvents.OnMarketRefund += onMarketRefund;
 			StoreEvents.OnItemPurchased += onItemPurchased;
 			StoreEvents.OnGoodEquipped += onGoodEquipped;
 			StoreEvents.OnGoodUnEquipped += onGoodUnequipped;
@@ -23,8 +22,6 @@ namespace Zalriro.GameLogic {
 			StoreEvents.OnRestoreTransactionsStarted += onRestoreTransactionsStarted;
 			StoreEvents.OnRestoreTransactionsFinished += onRestoreTransactionsFinished;
 			StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreInitialized;
-			StoreEvents.OnIabServiceStarted += onIabServiceStarted;
-			StoreEvents.OnIabServiceStopped += onIabServiceStopped;
 		}
 
 		public void onMarketPurchase(PurchasableVirtualItem pvi, string payload, Dictionary<string, string> extra){

@@ -193,6 +193,10 @@ namespace Lib.GameEngine.States {
 			}
 		}
 		
+		public virtual void RegisterBehaviour(GameBehaviour gameBehaviour) {
+			RegisterBehaviour(gameBehaviour, true, true);
+		}
+
 		public virtual void RegisterBehaviour(GameBehaviour gameBehaviour, bool callAwake, bool callStart) {
 			AddBehaviourToLists(gameBehaviour, callAwake, callStart);
 		}

@@ -15,7 +15,7 @@ namespace Zalriro.GameLogic
     {
         public event EventHandler<LocalStoreInitializedEventArgs> LocalStoreInitialized;
         public event OnInsufficientFundsHandler OnInsufficientFunds = null;
-        public event OnVirtualItemPurchased OnVirtualItemPurchased = null;
+        public event OnVirtualItemPurchasedHandler OnVirtualItemPurchased = null;
         public event OnMarketItemPurchasedHandler OnMarketItemPurchased = null;
         public event OnItemEquippedHandler OnItemEquipped = null;
         public event OnCurrencyAmountChangedHandler OnCurrencyAmountChanged = null;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Lib.Utils.Timer;
 using Lib.Utils;
+using Zalriro.GameView.Menu;
 
 namespace Zalriro.GameView.HUD
 {

@@ -19,7 +19,7 @@ namespace Lib.Utils {
 			return result;
 		}
 
-		public static T FirstOfType<T>(GameObject gameObject) where T : UnityEngine.Component  {
+		public static T FirstOfType<T>(this GameObject gameObject) where T : UnityEngine.Component  {
 
 			var transform = gameObject.transform;
 			var result = default(T);

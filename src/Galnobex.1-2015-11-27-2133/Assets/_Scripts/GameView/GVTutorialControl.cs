@@ -9,7 +9,7 @@ namespace Zalriro.GameView
 	{
 		public Animator _animator;
 		
-		private const string DONE_101 = "ca78c6e5ce2243e0486e2819eb1a0117";
+		internal const string DONE_101 = "ca78c6e5ce2243e0486e2819eb1a0117";
 
 		#region Events
 

@@ -8,7 +8,6 @@ using Zalriro.GameLogic;
 using System.Linq;
 using Zalriro.GameData.Models;
 using SOLLETRO.Utils;
-using SOLLETRO.Events;
 using SOLLETRO.Security;
 using Lib.Localization;
 using Lib.Utils;
@@ -188,7 +187,7 @@ namespace Zalriro.GameData
             {
                 if (status == SavedGameRequestStatus.Success)
                 {
-                    GLGooglePlay.instance.SaveGameState(encrypted.GetBytes(), timePlayed);
+                    GLGooglePlay.instance.SaveGameState(StringUtils.GetBytes(encrypted), timePlayed);
                 }
                 else
                 {
@@ -210,7 +209,7 @@ namespace Zalriro.GameData
                             {
                                 if (statusRead == SavedGameRequestStatus.Success)
                                 {
-                                    string readData = data.GetString();
+                                    string readData = StringUtils.GetString(data);
                                     if (readData != string.Empty)
                                     {
                                         LoadGPSData(readData);

@@ -15,6 +15,7 @@ namespace Zalriro.GameView.Audio
 
         #region Musiques
         public const int LARVA_BLOUP = 1;
+        public const int SOUND_EAT = LARVA_BLOUP;
 
         public const int SOUND_HUD_CLICK = 2;
 

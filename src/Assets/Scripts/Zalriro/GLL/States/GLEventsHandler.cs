@@ -314,7 +314,7 @@ namespace Zalriro.GameLogic.States
                 {
                     if (OnItemEquipped != null)
                     {
-                        OnItemEquipped(itemId, spriteIG, spriteMenu, category);
+                        OnItemEquipped(itemId, spriteIG, spriteMenu, category, log);
                     }
                 };
 

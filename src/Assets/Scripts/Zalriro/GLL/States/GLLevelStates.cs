@@ -123,7 +123,7 @@ namespace Zalriro.GameLogic
 			
 			AdvertiseBefore();
 			
-			state = GameState.Loading_Level;
+			state = (int)GameState.Loading_Level;
         }
 
         internal override void Update()

@@ -1,5 +1,4 @@
 using Zalriro.GameLogic;
-using Zalriro.GameLogic.Managers;
 using Zalriro.GameView.States;
 using Lib.GameEngine.States;
 using Lib.Utils.Timer;
@@ -41,13 +40,13 @@ namespace Zalriro.GameView.Hero
         {
             base.VAwake();
 			
-            _GLHero.OnHit += new OnHitHandler (PlayOutch);            
-            _GLHero.OnPlayerStateChanged += new OnPlayerStateChangedHandler (OnPlayerStateChanged);
-			_GLHero.OnPowerupConsummed += new OnPowerupConsummedHandler (OnPowerupConsummed);
-			_GLHero.OnPowerupEnded += new OnPowerupEndedHandler (OnPowerupEnded);			
-			GVStateHandler.LevelStateChanged += delegate(Zalriro.GameLogic.Interfaces.LevelState state) 
+            _GLHero.OnHit += new GLHero.OnHitHandler (PlayOutch);            
+            _GLHero.OnPlayerStateChanged += new GLHero.OnPlayerStateChangedHandler (OnPlayerStateChanged);
+			_GLHero.OnPowerupConsummed += new GLHero.OnPowerupConsummedHandler (OnPowerupConsummed);
+			_GLHero.OnPowerupEnded += new GLHero.OnPowerupEndedHandler (OnPowerupEnded);			
+			GVStateHandler.LevelStateChanged += delegate(LevelState state) 
 			{
-				if (state == Zalriro.GameLogic.Interfaces.LevelState.Reloaded)
+				if (state == LevelState.Reloaded)
 				{			
 					foreach(AudioSource a in _audio)
 						a.Stop();

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Lib.Utils.Timer;
 using Lib.GameEngine.States;
-using Zalriro.GameLogic.Managers;
 using Zalriro.GameData.Models;
 using Zalriro.GameLogic.Interactive;
 

@@ -6,6 +6,7 @@ using System.Linq;
 using Lib.GameEngine.States;
 using Lib.Utils;
 using Zalriro.GameData.Models;
+using Zalriro.GameData;
 
 
 namespace Zalriro.GameView.Menu
@@ -270,7 +271,7 @@ namespace Zalriro.GameView.Menu
 		/// <param name="value">String value to compute hash</param>
 		private string ToHash(string value) {			
 			// compute hash from the bytes of the string
-			byte[] passwordowHash = MD5.Create().ComputeHash(value.GetBytes());
+			byte[] passwordowHash = MD5.Create().ComputeHash(StringUtils.GetBytes(value));
 			
 			// get string representation of hex values
 			string result = BitConverter.ToString(passwordowHash).Replace("-", string.Empty);

@@ -4,7 +4,6 @@ using Soomla.Store;
 using Soomla;
 using System.Collections.Generic;
 using System.Globalization;
-using Action = Lib.Tools.Action;
 using System.Linq;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Lib.GameEngine.States;
-using Zalriro.Utils;
 
 namespace Zalriro.GameLogic.Interactive.Button
 {

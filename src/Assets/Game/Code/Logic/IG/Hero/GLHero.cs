@@ -5,7 +5,6 @@ using Lib.InGame.Terrain2D;
 using Lib.InGame.Collectables;
 
 using Zalriro.Config;
-using Zalriro.Utils;
 using Zalriro.GameView.Hero;
 using Lib.GameEngine.States;
 using Lib.InGame.FX;

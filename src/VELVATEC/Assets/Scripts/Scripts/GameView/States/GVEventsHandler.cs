@@ -360,7 +360,7 @@ namespace Zalriro.GameView.States
 			}
 		}
 		
-		private void EquippedCustomItemsDispatcher(string itemId, string spriteIG, string spriteMenu, string categoryName)
+		private void EquippedCustomItemsDispatcher(string itemId, string spriteIG, string spriteMenu, string categoryName, bool log)
 		{
 			m_panelLose.EquipItem (spriteMenu, categoryName);
 			m_panelWin.EquipItem (spriteMenu, categoryName);

@@ -4,7 +4,6 @@ using Lib.GameEngine.States;
 using Zalriro.GameData.Models;
 using Zalriro.GameLogic;
 using Lib.Utils.Timer;
-using Zalriro.Audio;
 using Lib.Utils;
 
 namespace Zalriro.GameView.Menu

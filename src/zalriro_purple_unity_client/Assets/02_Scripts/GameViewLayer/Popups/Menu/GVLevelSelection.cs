@@ -9,7 +9,6 @@ using Lib.GameEngine.States;
 using System.Collections.Generic;
 using System.Linq;
 using Lib.Utils.Timer;
-using Zalriro.Audio;
 
 namespace Zalriro.GameView.Menu
 {

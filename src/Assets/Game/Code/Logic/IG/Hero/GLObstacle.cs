@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Zalriro.GameLogic
+{
+	public class GLObstacle : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,1 @@
+public enum SyncAction { None, Close, Load, Save, Cancel }

@@ -1,0 +1,6 @@
+namespace Lib.GameEngine.Inputs
+{
+	public interface IInputManager
+	{
+	}
+}

@@ -1,0 +1,56 @@
+// Stand-in for Google Play Games for Unity (PlayGamesPlatform, PlayGamesLocalUser): sign-in answers a local user (id "local", name "Player"), the UI windows are logged; state is fresh for each data folder.
+using System;
+using GooglePlayGames.BasicApi.SavedGame;
+using UnityEngine;
+
+namespace GooglePlayGames {
+	public class PlayGamesLocalUser {
+		public string id { get; private set; }
+		public string userName { get; private set; }
+		public bool authenticated { get; private set; }
+
+		internal PlayGamesLocalUser() {
+			id = string.Empty;
+			userName = string.Empty;
+		}
+
+		public void Authenticate(Action<bool> callback) {
+			authenticated = true;
+			id = "local";
+			userName = "Player";
+			Debug.Log("Google Play Games: signed in as " + userName + " (" + id + ")");
+			if(callback != null) callback(true);
+		}
+	}
+
+	public class PlayGamesPlatform {
+		static PlayGamesPlatform _instance;
+		static string _instancePath;
+
+		public static PlayGamesPlatform Instance {
+			get {
+				if(_instance == null || _instancePath != Application.persistentDataPath) {
+					_instance = new PlayGamesPlatform();
+					_instancePath = Application.persistentDataPath;
+				}
+				return _instance;
+			}
+		}
+
+		public PlayGamesLocalUser localUser { get; private set; }
+		public ISavedGameClient SavedGame { get; private set; }
+
+		PlayGamesPlatform() {
+			localUser = new PlayGamesLocalUser();
+			SavedGame = new LocalSavedGameClient(localUser);
+		}
+
+		public void ShowAchievementsUI() {
+			Debug.Log("Google Play Games: achievements window" + (localUser.authenticated ? string.Empty : " refused: not signed in"));
+		}
+
+		public void ShowLeaderboardUI() {
+			Debug.Log("Google Play Games: leaderboard window" + (localUser.authenticated ? string.Empty : " refused: not signed in"));
+		}
+	}
+}
