@@ -6,8 +6,13 @@ namespace Zalriro {
 	public static class Program {
 
 		public static void Main(string[] args) {
-			Application.LoadLevel("Main Menu");
+			RegisterScenes();
+			Host.LoadScene("Main Menu");
 			Host.Run(Console.In);
+		}
+
+		// The scenes Unity's build held: the start classes that create them (src/Start/).
+		public static void RegisterScenes() {
 		}
 	}
 }

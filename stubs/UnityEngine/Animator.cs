@@ -16,6 +16,7 @@
 // - AddBehaviour(StateMachineBehaviour b): b gets the enter/exit of every state. Each Animator works on its own copies of the
 //   behaviours (new instances of b's type with b's value, string and Object fields; made when the controller is set, and afresh
 //   for an Instantiate copy); GetBehaviour<T>/GetBehaviours<T> return them (null/empty without a controller).
+// Set the controller once, before the scripts' Awake calls GetBehaviour: setting it again starts over with new copies.
 // Without a controller, or while the animator is disabled or inactive, parameters are only stored.
 using System;
 using System.Collections.Generic;

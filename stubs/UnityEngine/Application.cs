@@ -3,7 +3,7 @@ using System;
 using System.IO;
 
 namespace UnityEngine {
-	public enum SystemLanguage { Dutch = 6, English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Spanish = 34, Unknown = 42 }
+	public enum SystemLanguage { Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Portuguese = 28, Spanish = 34, Unknown = 42 }
 
 	public static class Application {
 		internal static string dataPath;

@@ -48,6 +48,9 @@ namespace UnityEngine {
 		internal static readonly List<Component> pendingStart = new();
 		static readonly Dictionary<Type, List<Component>> byType = new();
 		static readonly Dictionary<Type, List<Component>[]> byAskedType = new();
+		// Per frame message (FixedUpdate, Update, LateUpdate, OnGUI): the components whose type has it, in creation order.
+		static readonly Dictionary<Msg, List<Component>> receivers = new[] { Msg.FixedUpdate, Msg.Update, Msg.LateUpdate, Msg.OnGUI }.ToDictionary(m => m, m => new List<Component>());
+		static bool dirty; // something was destroyed: the lists drop it at the end of the frame
 		internal static readonly List<Coroutine> coroutines = new();
 		internal static readonly List<Object> toDestroy = new();
 		internal static readonly List<(Object obj, double at)> delayedDestroys = new();
@@ -63,12 +66,14 @@ namespace UnityEngine {
 
 		internal static void Add(Component c) {
 			components.Add(c);
-			pendingStart.Add(c);
+			if (c is not Transform) pendingStart.Add(c);
 			if (!byType.TryGetValue(c.GetType(), out List<Component> list)) {
 				byType[c.GetType()] = list = new List<Component>();
 				byAskedType.Clear();
 			}
 			list.Add(c);
+			foreach (KeyValuePair<Msg, List<Component>> r in receivers)
+				if (c.messages[r.Key] != null) r.Value.Add(c);
 		}
 		// The lists of live components whose type is the asked one or derives from it (FindObjectsOfType).
 		internal static List<Component>[] ComponentsOf(Type type) {
@@ -104,6 +109,7 @@ namespace UnityEngine {
 		public static void Reset(string dataPath) {
 			foreach (GameObject g in objects) Forget(g);
 			objects.Clear(); components.Clear(); pendingStart.Clear(); coroutines.Clear(); byType.Clear(); byAskedType.Clear();
+			foreach (List<Component> list in receivers.Values) list.Clear();
 			toDestroy.Clear(); delayedDestroys.Clear(); Log.Clear();
 			pendingLoad = null;
 			frame = 0;
@@ -116,10 +122,12 @@ namespace UnityEngine {
 			Application.loadedLevel = -1;
 			Application.targetFrameRate = -1;
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
+			dirty = false;
 			onReset?.Invoke();
 		}
 		static void Forget(Object o) {
 			o.destroyed = true;
+			dirty = true;
 			if (o is GameObject g) {
 				foreach (Component c in g.components) c.destroyed = true;
 				foreach (Transform child in g.transform.children) Forget(child.gameObject);
@@ -171,21 +179,18 @@ namespace UnityEngine {
 		}
 
 		static void Phase(Msg msg) {
-			int n = components.Count;
+			List<Component> list = receivers[msg];
+			int n = list.Count;
 			for (int i = 0; i < n; i++) {
-				Component c = components[i];
-				if (c.started && c.live && !c.destroyed && c.messages[msg] != null) Call(c, msg);
+				Component c = list[i];
+				if (c.started && c.live && !c.destroyed) Call(c, msg);
 			}
 		}
 
 		static void EndOfFrame() {
 			for (int i = delayedDestroys.Count - 1; i >= 0; i--)
 				if (delayedDestroys[i].at <= Time.now) { toDestroy.Add(delayedDestroys[i].obj); delayedDestroys.RemoveAt(i); }
-			while (toDestroy.Count > 0) {
-				Object[] now = toDestroy.ToArray();
-				toDestroy.Clear();
-				foreach (Object o in now) DestroyNow(o);
-			}
+			DestroyPending();
 			if (pendingLoad is int index) {
 				pendingLoad = null;
 				foreach (GameObject g in objects.ToArray())
@@ -194,11 +199,22 @@ namespace UnityEngine {
 				Application.loadedLevel = index;
 				try { scenes[index].build(); }
 				catch (Exception e) { Debug.LogException(e); }
+				DestroyPending(); // what the new scene's Awakes destroyed goes before any Start
 			}
+			coroutines.RemoveAll(c => c.done);
+			if (!dirty) return;
+			dirty = false;
 			objects.RemoveAll(g => g.destroyed);
 			components.RemoveAll(c => c.destroyed);
-			foreach (List<Component> list in byType.Values) list.RemoveAll(c => c.destroyed);
-			coroutines.RemoveAll(c => c.done);
+			foreach (List<Component> list in byType.Values.Concat(receivers.Values)) list.RemoveAll(c => c.destroyed);
+		}
+
+		static void DestroyPending() {
+			while (toDestroy.Count > 0) {
+				Object[] now = toDestroy.ToArray();
+				toDestroy.Clear();
+				foreach (Object o in now) DestroyNow(o);
+			}
 		}
 
 		internal static void Call(Component c, Msg msg, params object[] args) {
@@ -264,6 +280,7 @@ namespace UnityEngine {
 				if (c.live) { c.live = false; Call(c, Msg.OnDisable); }
 				if (c.awoken && !c.destroyed) Call(c, Msg.OnDestroy);
 				c.destroyed = true;
+				dirty = true;
 				c.go.components.Remove(c);
 			}
 			else o.destroyed = true;
@@ -276,21 +293,19 @@ namespace UnityEngine {
 			foreach (Component c in g.components.ToArray()) {
 				if (c.destroyed) continue;
 				MethodInfo[] found = Messages.Named(c.GetType(), name);
-				MethodInfo m = found.FirstOrDefault(x => x.GetParameters().Length == 1 && (hasValue ? (value == null ? !x.GetParameters()[0].ParameterType.IsValueType : x.GetParameters()[0].ParameterType.IsInstanceOfType(value)) : false))
-					?? found.FirstOrDefault(x => x.GetParameters().Length == 0)
-					?? found.FirstOrDefault();
+				MethodInfo m = found.FirstOrDefault(x => hasValue && x.GetParameters().Length == 1 && Accepts(x.GetParameters()[0].ParameterType, value))
+					?? found.FirstOrDefault(x => x.GetParameters().Length == 0) ?? found.FirstOrDefault();
 				if (m == null) continue;
 				received = true;
-				object[] args = null;
-				if (m.GetParameters().Length == 1) {
-					Type p = m.GetParameters()[0].ParameterType;
-					args = new[] { hasValue && (value == null || p.IsInstanceOfType(value)) ? value : (p.IsValueType ? Activator.CreateInstance(p) : null) };
-				}
-				Invoke(c, m, args);
+				Type p = m.GetParameters().FirstOrDefault()?.ParameterType;
+				object arg = p == null ? null : hasValue && Accepts(p, value) ? value : p.IsValueType ? Activator.CreateInstance(p) : null;
+				Invoke(c, m, p == null ? null : new[] { arg });
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
+
+		static bool Accepts(Type p, object value) { return value == null ? !p.IsValueType : p.IsInstanceOfType(value); }
 
 		static IEnumerable<GameObject> Roots() {
 			return objects.Where(g => !g.destroyed && !g.asset && g.transform.parent is null);

@@ -15,7 +15,7 @@ namespace UnityEngine {
 
 	public class Collision2D {
 		public Collider2D collider, otherCollider;
-		public Rigidbody2D rigidbody, otherRigidbody;
+		public Rigidbody2D rigidbody;
 		public Vector2 relativeVelocity;
 		public ContactPoint2D[] contacts;
 		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
@@ -96,7 +96,7 @@ namespace UnityEngine {
 					if (!ReferenceEquals(c.a, a)) { c.a = a; c.b = b; (c.epochA, c.epochB) = (c.epochB, c.epochA); }
 					c.stamp = stamp;
 					if (!trigger) {
-						Vector2 va = ba is null ? Vector2.zero : ba.velocity, vb = bb is null ? Vector2.zero : bb.velocity;
+						Vector2 va = dynA ? ba.velocity : Vector2.zero, vb = dynB ? bb.velocity : Vector2.zero;
 						bool alongX = ox < oy;
 						float side = alongX ? Mathf.Sign(ra.center.x - rb.center.x) : Mathf.Sign(ra.center.y - rb.center.y);
 						Vector2 normal = alongX ? new Vector2(side, 0f) : new Vector2(0f, side);
@@ -107,9 +107,9 @@ namespace UnityEngine {
 							if (dynA) Push(ba, normal * depth * share, normal, bounce, rects, bodies);
 							if (dynB) Push(bb, -normal * depth * share, -normal, bounce, rects, bodies);
 						}
-						c.colA = new Collision2D { collider = b, otherCollider = a, rigidbody = bb, otherRigidbody = ba, relativeVelocity = vb - va,
+						c.colA = new Collision2D { collider = b, otherCollider = a, rigidbody = bb, relativeVelocity = vb - va,
 							contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
-						c.colB = new Collision2D { collider = a, otherCollider = b, rigidbody = ba, otherRigidbody = bb, relativeVelocity = va - vb,
+						c.colB = new Collision2D { collider = a, otherCollider = b, rigidbody = ba, relativeVelocity = va - vb,
 							contacts = new[] { new ContactPoint2D { point = point, normal = -normal } } };
 					}
 					events.Add((c, fresh ? "Enter" : "Stay"));
