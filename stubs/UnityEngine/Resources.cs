@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (engine core): Resources (the assets registered through Host.RegisterResource, then text files under <app>/Resources as TextAssets), TextAsset.
+// Stand-in for UnityEngine (engine core): Resources (the assets registered through Host.RegisterResource, then text files under <app>/Resources as TextAssets, or a ScriptableObject from a .json file), TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +20,7 @@ namespace UnityEngine {
 		static readonly string[] extensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
 		internal static readonly List<(string path, Object asset)> registry = new();
 		static readonly Dictionary<string, TextAsset> files = new();
+		static readonly Dictionary<string, Object> scriptables = new();
 
 		static string Norm(string path) { return path.Replace('\\', '/').Trim('/').ToLowerInvariant(); }
 		static bool Under(string path, string folder) { return folder == "" || path == folder || path.StartsWith(folder + "/"); }
@@ -37,6 +38,8 @@ namespace UnityEngine {
 			foreach ((string p, Object asset) in registry)
 				if (p == key && systemTypeInstance.IsInstanceOfType(asset)) return asset;
 			string file = Files(key, false).FirstOrDefault();
+			if (file != null && Path.GetExtension(file).ToLowerInvariant() == ".json" && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
+				return Scriptable(file, systemTypeInstance);
 			TextAsset text = file == null ? null : Text(file);
 			return systemTypeInstance.IsInstanceOfType(text) ? text : null;
 		}
@@ -68,9 +71,21 @@ namespace UnityEngine {
 			return asset;
 		}
 
+		// A ScriptableObject asset saved as JSON of its fields (as JsonUtility.FromJsonOverwrite), one instance per file.
+		static Object Scriptable(string file, Type type) {
+			if (!scriptables.TryGetValue(file, out Object asset)) {
+				asset = (Object)Activator.CreateInstance(type, true);
+				Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), asset);
+				asset.name = Path.GetFileNameWithoutExtension(file);
+				scriptables[file] = asset;
+			}
+			return type.IsInstanceOfType(asset) ? asset : null;
+		}
+
 		internal static void Reset() {
 			registry.Clear();
 			files.Clear();
+			scriptables.Clear();
 		}
 	}
 }
