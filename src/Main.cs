@@ -13,6 +13,8 @@ namespace Zalriro {
 
 		// The scenes Unity's build held: the start classes that create them (src/Start/).
 		public static void RegisterScenes() {
+			Start.MenuStart.Register();
+			Start.LevelStart.Register();
 		}
 	}
 }

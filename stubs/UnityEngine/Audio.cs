@@ -37,6 +37,7 @@ namespace UnityEngine {
 		public void PlayDelayed(float seconds) { Play(); delay = seconds; }
 		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { if (c != null) { oneShot = Mathf.Max(oneShot, c.length); isPlaying = true; } }
 		public void Stop() { isPlaying = paused = false; time = 0f; oneShot = 0f; delay = 0f; }
+		internal override string ShowInfo() { return isPlaying ? "playing=" + clip?.name + (volume == 0f ? " volume=0" : "") : null; }
 		public void Pause() { if (isPlaying) paused = true; }
 		public void UnPause() { paused = false; }
 	}

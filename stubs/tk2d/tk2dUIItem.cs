@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit (tk2d): tk2dUIItem (a button: events and SendMessage when pressed) and tk2dUIScrollableArea.
+// Stand-in for 2D Toolkit (tk2d): tk2dUIItem (a button: events and SendMessage when pressed), tk2dUIManager (touches press the items under them) and tk2dUIScrollableArea.
 using System;
 using UnityEngine;
 
@@ -40,6 +40,26 @@ public class tk2dUIItem : MonoBehaviour {
 		eItem?.Invoke(this);
 		if (sendMessageTarget != null && !string.IsNullOrEmpty(method))
 			sendMessageTarget.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+	}
+}
+
+// The scene's UI input: a touch that begins on a tk2dUIItem's collider presses the item (held controls); its end releases it.
+public class tk2dUIManager : MonoBehaviour {
+	tk2dUIItem pressed;
+
+	void Update() {
+		if (Input.touchCount == 0) return;
+		Touch touch = Input.GetTouch(0);
+		if (touch.phase == TouchPhase.Began) {
+			Camera cam = Camera.main;
+			Vector2 point = cam != null ? (Vector2)cam.ScreenToWorldPoint(touch.position) : touch.position;
+			RaycastHit2D hit = Physics2D.Raycast(point, Vector2.zero);
+			pressed = hit.collider != null ? hit.collider.GetComponent<tk2dUIItem>() : null;
+			if (pressed != null) pressed.SimulateDown();
+		} else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && pressed != null) {
+			pressed.SimulateUpClick();
+			pressed = null;
+		}
 	}
 }
 

@@ -49,6 +49,8 @@ namespace Zalriro.GameLogic
 
 		internal override void VLateUpdate()
 		{
+			if (!_preview && GLHero.instance.Teleporting)
+				return;
 			float targetY = _preview ? Mathf.Lerp(_bottom, _home.y, PreviewTargetRatio) : GLHero.instance.Position.y;
 			Vector3 position = transform.position;
 			position.y = Mathf.Lerp(position.y, targetY, Mathf.Clamp01(Time.deltaTime * FOLLOW_SPEED));

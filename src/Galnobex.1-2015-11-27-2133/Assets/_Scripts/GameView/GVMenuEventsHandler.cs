@@ -194,7 +194,7 @@ namespace Zalriro.GameView.States
 
 			m_confirmGPS.ConfirmGPSPopupAction += (object sender, ConfirmGPSPopupActionEventArgs args) =>
 			{
-				if(args.SyncAction == SyncAction.Cancel || args.SyncAction == SyncAction.None)
+				if(args.SyncAction == SyncAction.Cancel || args.SyncAction == SyncAction.Close || args.SyncAction == SyncAction.None)
 				{
 					return;
 				}

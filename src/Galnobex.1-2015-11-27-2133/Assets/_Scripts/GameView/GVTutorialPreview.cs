@@ -9,6 +9,7 @@ namespace Zalriro.GameView
 
 		public void Launch(){
 			this._animator.SetTrigger("Preview");
+			PlayerPrefs.SetString(Zalriro.GameLogic.GLConstants.TUTOPREVIEW_ACTIVATED, "activated");
 		}
 	
 	}

@@ -135,10 +135,8 @@ namespace Zalriro.GameData
             int acceleroFlag = PlayerPrefs.GetInt("9ebd05ae0ab6b3d04f209d09e9c94c55");
             if (OnUseAcceleroChanged != null) OnUseAcceleroChanged(acceleroFlag.Equals(1));
 
-            if (!Zalriro.GameLogic.GLGooglePlay.instance.IsAuthenticated)
-            {
-                if (DataLoaded != null) OnDataLoaded();
-            }
+            // Signed in to Google Play or not: no remote load follows at start, so the data is ready now.
+            if (DataLoaded != null) OnDataLoaded();
         }
 
         public void OnGPSLoggedOut()

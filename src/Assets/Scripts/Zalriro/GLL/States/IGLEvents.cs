@@ -11,6 +11,7 @@ namespace Zalriro.GameLogic.Interfaces
 		event OnPlayerHitHandler OnPlayerHit;
 		event OnPowerupConsumedHandler OnPowerupConsumed;
 		event OnPowerupEndedHandler OnPowerupEnded;
+		event OnPowerupCooldownHandler OnPowerupCooldown;
 		event OnLarvaCollectedHandler OnLarvaCollected;
 		event OnHelpBoxCollectedHandler OnHelpBoxCollected;
 		event OnFingerDigHandler OnFingerDig;

@@ -45,6 +45,7 @@ namespace Zalriro.GameView.States
 		GVAudioManager m_audio;
 		GVPreviewBar m_preview;
 		GVPowerupStar m_star;
+		GVBoard m_board;
 		
 		GVCrystalsCounter[] m_counters;		// There are several counters
 		
@@ -74,6 +75,7 @@ namespace Zalriro.GameView.States
 			m_panelLose = GameObject.FindObjectOfType<GVPanelLose>();
 			m_panelWin = GameObject.FindObjectOfType<GVPanelWin>();
 			m_star = GameObject.FindObjectOfType<GVPowerupStar>();
+			m_board = GameObject.FindObjectOfType<GVBoard>();
 			
 			m_fx = transform.Find("UI Ingame/FX").GetComponent<GVFX>();
 			
@@ -138,6 +140,7 @@ namespace Zalriro.GameView.States
 				m_HUDChecker.ShowHUD();	
 			};
 			
+			m_board.OnPowerupAction += GLCommands.BuyPowerup;
 			m_diggingBar.OnRefillAction += delegate
 			{
 				GLCommands.BuyPowerup (GLConstants.BONUS_REFILLBAR);
@@ -269,6 +272,7 @@ namespace Zalriro.GameView.States
 			};
 			
 			GLEvents.OnPowerupEnded += BonusEndedDispatcher;
+			GLEvents.OnPowerupCooldown += m_board.UpdateCooldown;
 			
 			GLEvents.OnLarvaCollected += delegate(int amount, bool reached)
 			{
@@ -461,6 +465,8 @@ namespace Zalriro.GameView.States
 		{
 			m_HUDChecker.HandlePowerupTutorial(index);
 			m_audio.OnPowerupBoxCollected();
+			if (index <= GLConstants.BONUS_PEREMOMON)
+				m_board.ActivatePowerup(index, hasCooldown);
 			switch (index)
 			{
 				case GLConstants.BONUS_SABLIER:
@@ -502,11 +508,17 @@ namespace Zalriro.GameView.States
 				case "bonus.freecam":
 				m_panelStart.PreviewPrice = price;
 				break;
+				case "bonus.freeze": m_board.SetPowerupPrice(0, price); break;
+				case "bonus.shield": m_board.SetPowerupPrice(1, price); break;
+				case "bonus.toolbox": m_board.SetPowerupPrice(2, price); break;
+				case "bonus.pheromon": m_board.SetPowerupPrice(3, price); break;
 			}	
 		}
 		
 		private void BonusEndedDispatcher(int index)
 		{
+			if (index <= GLConstants.BONUS_PEREMOMON)
+				m_board.DeactivatePowerup(index);
 			switch (index)
 			{
 				case GLConstants.BONUS_SABLIER:

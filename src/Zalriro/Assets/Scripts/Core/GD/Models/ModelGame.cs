@@ -21,7 +21,8 @@ namespace Zalriro.GameData.Models
 		/* Set on each load */
 		public List<ModelCustomItem> customItems = new List<ModelCustomItem>();
 		public World currentWorldData;
-		public Level currentLevelData;
+		// No level played yet in this run: a level of no id (the menu reads its id and result).
+		public Level currentLevelData = new Level(string.Empty);
 		public Level nextLevelData;
 		public Level lastLevelSucceed;
 

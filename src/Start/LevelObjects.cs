@@ -1,0 +1,190 @@
+using Lib.GameEngine.Inputs.Interactions;
+using Lib.GameEngine.Pool;
+using Lib.InGame.FX;
+using UnityEngine;
+using Zalriro.GameLogic;
+using Zalriro.GameLogic.Interactive;
+using Zalriro.GameLogic.Interactive.Button;
+using Zalriro.GameLogic.Interactive.Doors;
+using Zalriro.GameLogic.Interactive.Steam;
+using Zalriro.GameView.Interactive.Doors;
+using Zalriro.InteractiveObject;
+
+namespace Zalriro.Start {
+
+	// The level's interactive objects, under "Level" (world units; LevelStart's terrain spans x -3.6..3.6, y -2.8..0).
+	// The hero's way down (x 0, from y -0.35 at 0.8/s):
+	//   Larva (0, -0.9); Activator (0, -1.05) shows Warning (1.8, -0.3) with its "Warning Cloud"; Help box (0, -1.2, the motor);
+	//   Powerup box (0, -1.45, refill bar); Laser Button (0, -1.85) holds the Teleporter on while the hero is in it;
+	//   Teleporter/Base/Collider (0, -2.05) sends the hero to Teleporter/Target (1, -1.9) after 1 s; it falls on
+	//   Press Button/Plateform (1, -2.2), whose press opens Slide Door after 1 s, then runs down to the end zone.
+	//   Object Deactivator: floor x 1.3..3.6 at y -3.9, under the terrain's right part (a hero steered there lands and is hidden).
+	// Beside the terrain (a touch there reaches them, `tap PATH` touches an object's position):
+	//   Level/Standard Button/ClickableZone (4.8, -0.8) toggles Rotate Door (6.3, -0.8).
+	//   Level/Rail (x 4.8, y -5..-3): its handle Level/Rail/Steam Launcher (4.8, -4.5) slides between y -4.5 and -3.5
+	//     (`touch down 4.8 -4.5`, `touch move 4.8 -3.5`, `touch up`). The launcher blows steam to the right: at y -4.5 it
+	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5), which toggles Rotate Door.
+	//   Old Rotate Door (4.8, -2.3) cycles by itself; Old Slide Door (8.5, -2.8) opens at start; Propeller (8.5, -0.8) turns;
+	//   Collider Deactivator (8.5, -1.8) drops its collider.
+	// The steam particle prefab is the resource "Pools/Particles/Steam" (ParticleEmitter2D's pool).
+	internal static class LevelObjects {
+
+		internal static void Create(GameObject level) {
+			if (System.Environment.GetEnvironmentVariable("NOOBJ") != null) return;
+			RegisterSteamParticle();
+
+			GameObject rotateDoor = Place(level, "Rotate Door", 6.3f, -0.8f);
+			Linker(rotateDoor);
+			Box(Place(rotateDoor, "Pan", 0f, 0f, ""), 1.2f, 0.2f, false);
+			Door(rotateDoor.AddComponent<GLRotateDoorNew>()).m_angle = 90f;
+			rotateDoor.AddComponent<GVRotateDoor>();
+
+			GameObject slideDoor = Place(level, "Slide Door", 6.3f, -2.3f);
+			Linker(slideDoor);
+			Box(Place(slideDoor, "Pan", 0f, 0f, ""), 1.2f, 0.2f, false);
+			Door(slideDoor.AddComponent<GLSlideDoorNew>()).m_panOffset = -1.2f;
+			slideDoor.AddComponent<GVSlideDoor>();
+
+			GameObject teleporter = Place(level, "Teleporter", 0f, -2.05f);
+			Linker(teleporter);
+			Box(Place(Place(teleporter, "Base", 0f, 0f, ""), "Collider", 0f, 0f), 0.4f, 0.2f, true).gameObject.AddComponent<CollisionTransmitter>();
+			GameObject target = Place(teleporter, "Target", 1f, 0.15f, "");
+			teleporter.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+				.AddState("Idle").AddState("Tp-action", a => a.GetBool("Action"), 0.5f, "Idle");
+			Teleporter tp = teleporter.AddComponent<Teleporter>();
+			tp.target = tp.targetComponent = target;
+			tp.teleportationDelay = 1f;
+
+			Button<StandardButton>(level, "Standard Button", 4.8f, -0.8f, rotateDoor, null);
+			Place(level, "Standard Button/Sprite", 0f, 0f, "");
+			Box(Place(level, "Standard Button/ClickableZone", 0f, 0f), 0.8f, 0.8f, true).gameObject.AddComponent<Clickable>();
+
+			GameObject press = Button<PressButton>(level, "Press Button", 1f, -2.3f, slideDoor, "");
+			press.AddComponent<Animator>();
+			GameObject plateform = Place(press, "Plateform", 0f, 0.05f, "");
+			Box(plateform, 0.6f, 0.1f, false);
+			plateform.AddComponent<CollisionTransmitter>();
+
+			Box(Button<LaserButton>(level, "Laser Button", 0f, -1.85f, teleporter, ""), 0.6f, 0.4f, true);
+
+			GameObject rail = Place(level, "Rail", 4.8f, -4f);
+			GLRail glRail = rail.AddComponent<GLRail>();
+			glRail._a = Place(rail, "A", 0f, -1f).transform;
+			glRail._b = Place(rail, "B", 0f, 1f).transform;
+			glRail._rail = Place(rail, "Rail", 0f, 0f).transform;
+			glRail._rail.gameObject.AddComponent<tk2dTiledSprite>();
+			GameObject launcher = Place(rail, "Steam Launcher", 0f, -0.5f, "");
+			glRail._draggable = launcher.transform;
+			Linker(launcher);
+			Place(launcher, "Emitter", 0.5f, 0f);
+			Box(launcher, 0.6f, 0.6f, true);
+			launcher.AddComponent<Clickable>();
+			ParticleEmitter2D emitter = launcher.AddComponent<ParticleEmitter2D>();
+			emitter.m_lifetime = new Vector2(1.5f, 2f);
+			emitter.m_maxScaleAt = new Vector2(0.3f, 0.5f);
+			emitter.m_force = new Vector2(140f, 160f);
+			launcher.AddComponent<GLSteamLauncher>().m_activeAtStart = true;
+			launcher.AddComponent<GVSteamLauncher>()._draggable = true;
+
+			GameObject rotor = Button<SteamRotor>(level, "Steam Rotor", 7.5f, -3.5f, rotateDoor, "");
+			Box(Place(rotor, "Contact Zone", 0f, 0f), 0.4f, 0.8f, false).gameObject.AddComponent<SteamRotorContact>();
+
+			GameObject stone = Place(level, "Stone", 6f, -4.45f);
+			Box(stone, 0.4f, 0.4f, false);
+			stone.AddComponent<Rigidbody2D>();
+			stone.AddComponent<GLStone>();
+			Box(Place(level, "Ledge", 6.5f, -4.75f), 2f, 0.2f, false);
+
+			GameObject warning = Place(level, "Warning", 1.8f, -0.3f);
+			Place(warning, "Warning Cloud", 0f, 0f).AddComponent<tk2dSpriteAnimator>();
+			Box(Place(level, "Activator", 0f, -1.1f), 0.6f, 0.1f, true).gameObject.AddComponent<ObjectActivator>().objectToActivate = warning;
+			Box(Place(level, "Object Deactivator", 2.45f, -3.9f), 2.3f, 0.2f, false).gameObject.AddComponent<ObjectDeactivator>();
+			Box(Place(level, "Collider Deactivator", 8.5f, -1.8f), 0.5f, 0.5f, false).gameObject.AddComponent<ColliderDeactivator>();
+			Place(level, "Propeller", 8.5f, -0.8f).AddComponent<Propeller>().rotationSpeed = 90f;
+
+			RotateDoor oldRotate = OldDoor<RotateDoor>(level, "Old Rotate Door", 4.8f, -2.3f, "Pan", GeneralDoor.initStateEnum.AUTOMATIC);
+			oldRotate.openAngle = -90f;
+			OldDoor<SlideDoor>(level, "Old Slide Door", 8.5f, -2.8f, "ParentPan/Pan", GeneralDoor.initStateEnum.OPEN).panOffset = -1.2f;
+
+			Collectable<GLLarva>(level, "Larva", -1f);
+			Collectable<GLHelpBox>(level, "Help Box", -1.25f).message = GLConstants.HELP_MOTOR;
+			Collectable<GLPowerupBox>(level, "Powerup Box", -1.5f).bonusToConsume = 4;
+		}
+
+		// Steam: a dynamic body on layer 27 (what SteamRotorContact counts) that pushes what its trigger touches.
+		static void RegisterSteamParticle() {
+			GameObject go = new GameObject("Steam") { layer = (int)ObjectLayer.LAYER_POWER };
+			go.SetActive(false);
+			go.AddComponent<tk2dSprite>();
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<Rigidbody2D>().gravityScale = 0f;
+			Particle2D particle = go.AddComponent<Particle2D>();
+			particle.typeInPool = 1;
+			particle._collisionCollider = Box(go, 0.2f, 0.2f, false);
+			particle._triggerCollider = Box(go, 0.4f, 0.4f, true);
+			Host.RegisterResource("Pools/Particles/Steam", go);
+			go.SetActive(true);
+		}
+
+		static T Door<T>(T door) where T : GLDoor {
+			door.m_doorType = GLDoor.doorTypeEnum.LINKED;
+			door.m_initState = GLDoor.initStateEnum.CLOSE;
+			door.m_openSpeed = door.m_closeSpeed = 1f;
+			return door;
+		}
+
+		static T OldDoor<T>(GameObject level, string name, float x, float y, string pan, GeneralDoor.initStateEnum state) where T : GeneralDoor {
+			GameObject go = Place(level, name, x, y);
+			Linker(go);
+			Box(Place(go, pan, 0f, 0f, ""), 1.2f, 0.2f, false);
+			T door = go.AddComponent<T>();
+			door.initStateDoor = state;
+			door.openSpeed = door.closeSpeed = 1f;
+			door.delay = 2f;
+			return door;
+		}
+
+		static GameObject Button<T>(GameObject level, string name, float x, float y, GameObject linked, string sprite) where T : GeneralButton {
+			GameObject go = Place(level, name, x, y, sprite);
+			Linker(go);
+			go.AddComponent<T>().m_linkedObject = linked.transform;
+			return go;
+		}
+
+		static T Collectable<T>(GameObject level, string name, float y) where T : GLLevelCollectable {
+			GameObject go = Place(level, name, 0f, y, "");
+			Box(go, 0.3f, 0.2f, true);
+			return go.AddComponent<T>();
+		}
+
+		// What GeneralButton and TriggeredObject find: the linker's halo animations and its rotating icon.
+		static void Linker(GameObject go) {
+			for (int i = 1; i <= 3; i++)
+				Place(go, "Linker/ToggleAnimations/ToggleAnimation" + i, 0f, 0f, "").AddComponent<tk2dSpriteAnimator>();
+			Place(go, "Linker/Icon", 0f, 0f, "");
+		}
+
+		// The object at a path under parent (missing parents made at their parent's place), at a local position, with a sprite if named.
+		static GameObject Place(GameObject parent, string path, float x, float y, string sprite = null) {
+			Transform t = parent.transform;
+			foreach (string name in path.Split('/')) {
+				Transform next = t.Find(name);
+				if (next == null) {
+					next = new GameObject(name).transform;
+					next.SetParent(t, false);
+				}
+				t = next;
+			}
+			t.localPosition = new Vector3(x, y, 0f);
+			if (sprite != null) t.gameObject.AddComponent<tk2dSprite>().SetSprite(sprite);
+			return t.gameObject;
+		}
+
+		static BoxCollider2D Box(GameObject go, float width, float height, bool trigger) {
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(width, height);
+			box.isTrigger = trigger;
+			return box;
+		}
+	}
+}
