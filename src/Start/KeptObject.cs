@@ -18,8 +18,10 @@ namespace Zalriro.Start {
 			go.SetActive(false);
 			go.AddComponent<PersistentObject>();
 			// A duplicate destroys itself in Awake (PersistentObject); the services guard their statics against a second
-			// copy, GLPush does not: the duplicate carries PersistentObject alone.
-			if (kept == null) {
+			// copy, GLPush does not: the duplicate carries PersistentObject and GLStore, whose Awake drops the kept store's
+			// listeners of the scene before.
+			if (kept != null) go.AddComponent<GLStore>();
+			else {
 				go.AddComponent<GDDataManager>();
 				go.AddComponent<GLGlobalStates>();
 				go.AddComponent<GLStore>();

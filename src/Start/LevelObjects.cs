@@ -1,5 +1,4 @@
 using Lib.GameEngine.Inputs.Interactions;
-using Lib.GameEngine.Pool;
 using Lib.InGame.FX;
 using UnityEngine;
 using Zalriro.GameLogic;
@@ -13,37 +12,29 @@ using Zalriro.InteractiveObject;
 namespace Zalriro.Start {
 
 	// The level's interactive objects, under "Level" (world units; LevelStart's terrain spans x -3.6..3.6, y -2.8..0).
-	// The hero's way down (x 0, from y -0.35 at 0.8/s):
-	//   Larva (0, -0.9); Activator (0, -1.05) shows Warning (1.8, -0.3) with its "Warning Cloud"; Help box (0, -1.2, the motor);
-	//   Powerup box (0, -1.45, refill bar); Laser Button (0, -1.85) holds the Teleporter on while the hero is in it;
-	//   Teleporter/Base/Collider (0, -2.05) sends the hero to Teleporter/Target (1, -1.9) after 1 s; it falls on
-	//   Press Button/Plateform (1, -2.2), whose press opens Slide Door after 1 s, then runs down to the end zone.
-	//   Object Deactivator: floor x 1.3..3.6 at y -3.9, under the terrain's right part (a hero steered there lands and is hidden).
-	// Beside the terrain (a touch there reaches them, `tap PATH` touches an object's position):
-	//   Level/Standard Button/ClickableZone (4.8, -0.8) toggles Rotate Door (6.3, -0.8).
-	//   Level/Rail (x 4.8, y -5..-3): its handle Level/Rail/Steam Launcher (4.8, -4.5) slides between y -4.5 and -3.5
-	//     (`touch down 4.8 -4.5`, `touch move 4.8 -3.5`, `touch up`). The launcher blows steam to the right: at y -4.5 it
-	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5), which toggles Rotate Door.
-	//   Old Rotate Door (4.8, -2.3) cycles by itself; Old Slide Door (8.5, -2.8) opens at start; Propeller (8.5, -0.8) turns;
-	//   Collider Deactivator (8.5, -1.8) drops its collider.
-	// The steam particle prefab is the resource "Pools/Particles/Steam" (ParticleEmitter2D's pool).
+	// On the hero's way down (x 0, from y -0.35 at 0.8/s), each met as it passes:
+	//   Larva (0, -1); Activator (0, -1.1) shows Warning (1.8, -0.3) and plays its "Warning Cloud"; Help Box (0, -1.25, shows
+	//   the motor); Powerup Box (0, -1.5, refills the digging bar); Laser Button (0, -1.85) holds Teleporter on while the hero
+	//   is in it; Teleporter/Base/Collider (0, -2.05) sends the hero away and, 1 s later, to Teleporter/Target (1, -1.9), from
+	//   where it falls on Press Button/Plateform (1, -2.2): 1 s later Slide Door (6.3, -2.3) opens; the hero digs on down to the end.
+	// Beside the terrain (a touch there reaches them; `tap PATH` touches an object's place):
+	//   `tap Level/Standard Button/ClickableZone` (4.8, -0.8) opens or closes Rotate Door (6.3, -0.8).
+	//   Level/Rail (x 4.8, y -5..-3): its handle, Level/Rail/Steam Launcher (4.8, -4.5), slides between y -4.5 and -3.5
+	//     (`touch down 4.8 -4.5`, `touch move 4.8 -3.5`, `touch up`). It blows pooled steam to the right: at y -4.5 the steam
+	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5): the rotor opens Rotate
+	//     Door, and closes it half a second after the steam stops reaching it.
+	//   Automatic Door (8.5, -4) opens and closes by itself; Propeller (8.5, -0.8) turns; Collider Deactivator (8.5, -1.8)
+	//   drops its collider; Object Deactivator (4.8, -5.3) hides a layer-15 body that falls on it.
+	//   The older doors stand alone: Old Rotate Door (4.8, -2.3) cycles by itself, Old Slide Door (8.5, -2.8) opens at start.
+	// The steam particle prefab is the resource "Pools/Particles/Steam" (ParticleEmitter2D's pool "Particles").
 	internal static class LevelObjects {
 
 		internal static void Create(GameObject level) {
-			if (System.Environment.GetEnvironmentVariable("NOOBJ") != null) return;
 			RegisterSteamParticle();
 
-			GameObject rotateDoor = Place(level, "Rotate Door", 6.3f, -0.8f);
-			Linker(rotateDoor);
-			Box(Place(rotateDoor, "Pan", 0f, 0f, ""), 1.2f, 0.2f, false);
-			Door(rotateDoor.AddComponent<GLRotateDoorNew>()).m_angle = 90f;
-			rotateDoor.AddComponent<GVRotateDoor>();
-
-			GameObject slideDoor = Place(level, "Slide Door", 6.3f, -2.3f);
-			Linker(slideDoor);
-			Box(Place(slideDoor, "Pan", 0f, 0f, ""), 1.2f, 0.2f, false);
-			Door(slideDoor.AddComponent<GLSlideDoorNew>()).m_panOffset = -1.2f;
-			slideDoor.AddComponent<GVSlideDoor>();
+			GameObject rotateDoor = Door<GLRotateDoorNew, GVRotateDoor>(level, "Rotate Door", 6.3f, -0.8f, GLDoor.doorTypeEnum.LINKED).gameObject;
+			GameObject slideDoor = Door<GLSlideDoorNew, GVSlideDoor>(level, "Slide Door", 6.3f, -2.3f, GLDoor.doorTypeEnum.LINKED).gameObject;
+			Door<GLRotateDoorNew, GVRotateDoor>(level, "Automatic Door", 8.5f, -4f, GLDoor.doorTypeEnum.AUTOMATIC).GetComponent<GVRotateDoor>().isBigDoor = true;
 
 			GameObject teleporter = Place(level, "Teleporter", 0f, -2.05f);
 			Linker(teleporter);
@@ -98,7 +89,7 @@ namespace Zalriro.Start {
 			GameObject warning = Place(level, "Warning", 1.8f, -0.3f);
 			Place(warning, "Warning Cloud", 0f, 0f).AddComponent<tk2dSpriteAnimator>();
 			Box(Place(level, "Activator", 0f, -1.1f), 0.6f, 0.1f, true).gameObject.AddComponent<ObjectActivator>().objectToActivate = warning;
-			Box(Place(level, "Object Deactivator", 2.45f, -3.9f), 2.3f, 0.2f, false).gameObject.AddComponent<ObjectDeactivator>();
+			Box(Place(level, "Object Deactivator", 4.8f, -5.3f), 1.4f, 0.2f, false).gameObject.AddComponent<ObjectDeactivator>();
 			Box(Place(level, "Collider Deactivator", 8.5f, -1.8f), 0.5f, 0.5f, false).gameObject.AddComponent<ColliderDeactivator>();
 			Place(level, "Propeller", 8.5f, -0.8f).AddComponent<Propeller>().rotationSpeed = 90f;
 
@@ -126,10 +117,18 @@ namespace Zalriro.Start {
 			go.SetActive(true);
 		}
 
-		static T Door<T>(T door) where T : GLDoor {
-			door.m_doorType = GLDoor.doorTypeEnum.LINKED;
+		// A door closed at start that opens and closes in 1 s; an automatic one waits 1 s open and 1 s closed.
+		static T Door<T, TView>(GameObject level, string name, float x, float y, GLDoor.doorTypeEnum type) where T : GLDoor where TView : Component {
+			GameObject go = Place(level, name, x, y);
+			Linker(go);
+			Box(Place(go, "Pan", 0f, 0f, ""), 1.2f, 0.2f, false);
+			T door = go.AddComponent<T>();
+			door.m_doorType = type;
 			door.m_initState = GLDoor.initStateEnum.CLOSE;
-			door.m_openSpeed = door.m_closeSpeed = 1f;
+			door.m_openSpeed = door.m_closeSpeed = door.m_openDelay = door.m_closeDelay = 1f;
+			if (door is GLRotateDoorNew rotate) rotate.m_angle = 90f;
+			if (door is GLSlideDoorNew slide) slide.m_panOffset = -1.2f;
+			go.AddComponent<TView>();
 			return door;
 		}
 

@@ -24,15 +24,16 @@ namespace Zalriro.Start {
 
 	// A level scene (any level id of config/worlds). Layout, world units (screen = world):
 	//   Level/Terrain (GLTerrain, Terrain2D; "Terrain Data/Level": 18 x 7 cells of 0.4) at (-3.6, -2.8): x -3.6..3.6, y -2.8..0;
-	//     solid below the surface at y -0.6, air above; its trigger box covers the whole rect (taps there dig).
-	//   Level/Spawn (tag Spawn) at (0, -0.35): the hero ("Hero", layer 15) starts there, its claws on the surface, and runs down
-	//     at 0.8/s. Level/End (layer 19) x -1.2..1.2, y -3.6..-3.2, under the terrain: falling in wins.
-	//   Level/Obstacle (GLObstacle) x -1.65..-1.15, y -1.85..-1.35, on the way when steering left. Level/Ground: solid floor at
-	//     y -6..-5.5 (a hard fall: leaving the terrain beside the end zone). 101 only: Level/Tutorial activator (y -1.1) shows
-	//     HUD/UI Ingame/Tutorial control.
+	//     solid below the surface at y -0.6, air above; its trigger box covers the whole rect (a touch there digs).
+	//   Level/Spawn (tag Spawn) at (0, -0.35): the hero ("Player", layer 15; Particle2D pushes only that name) starts there and
+	//     runs down at 0.8/s; leaving the terrain it falls. Level/End (layer 19) x -1.2..1.2, y -4.4..-4.0: falling in wins.
+	//   Level/Obstacle (GLObstacle) x 2.05..2.55, y -2.15..-1.65: steering right (`axis Horizontal 1`) hits it at ~3 s.
+	//   Level/Ground: solid floor x -8..8, y -6..-5.5: steering left the hero leaves the terrain at (-3.6, -2.7) and dies there
+	//     (a hard fall, ~7 s). 101 only: Level/Tutorial activator (x -1.5..1.5, y -1.2..-1.0) shows HUD/UI Ingame/Tutorial control.
 	//   LevelObjects.Create(level) adds its objects under "Level" (inactive while built; activated with it). Clickable objects
 	//     belong outside the terrain rect (its box is created at Start, so a touch inside it hits the terrain).
-	//   The HUD's held controls: HUD/UI Ingame/Bottom/Controls/Left at (-3, 6), .../Right at (3, 6) (`touch down -3 6`, `touch up`).
+	//   The held steering controls: HUD/UI Ingame/Bottom/Controls/Left at (-3, 6), .../Right at (3, 6): `touch down -3 6`,
+	//     `wait 0.5`, `touch up` (tk2dUIManager presses the item under a touch).
 	// Tap paths (`tap PATH`):
 	//   Panels/Start/Panel/ Start Game, Back, Help, Free Cam/Button, Preview intro/Release
 	//   Panels/Pause/Panel/ Resume, Reload, Quit, Help        Panels/Lose/Panel/ Reload, Quit, Facebook/Connect
@@ -59,7 +60,7 @@ namespace Zalriro.Start {
 			logic.AddComponent<GLEventsHandler>();
 			logic.AddComponent<GLScores>();
 			logic.AddComponent<GLRewards>();
-			GameObject pools = Root("Pools"), effects = Root("Effects"), input = Root("UI Manager");
+			GameObject pools = Root("Pools"), effects = Root("Effects"), input = Root("tk2dUIManager");
 			pools.AddComponent<GLPool>();
 			effects.AddComponent<GLEffects>();
 			input.AddComponent<tk2dUIManager>();
@@ -98,6 +99,7 @@ namespace Zalriro.Start {
 
 		// Inspector prefabs: registered assets (out of the scene); their copies are active.
 		static void RegisterPrefabs() {
+			if (Resources.Load("Prefabs/Brick") != null) return;
 			GameObject brick = new GameObject("Brick") { layer = 9 };
 			brick.SetActive(false);
 			brick.AddComponent<BoxCollider2D>();
@@ -110,12 +112,10 @@ namespace Zalriro.Start {
 			GameObject helper = new GameObject("Digging bar helper");
 			helper.SetActive(false);
 			helper.AddComponent<Follow>();
-			Sprite(helper, "Hand", "");
 			Prefab("Prefabs/Digging bar helper", helper);
 			GameObject waypoint = new GameObject("Pheromon waypoint");
 			waypoint.SetActive(false);
 			waypoint.AddComponent<GLEffectPheromon>().typeInPool = 3;
-			Sprite(waypoint, "", "");
 			Prefab("Pools/Effects/Pheromon waypoint", waypoint);
 		}
 
@@ -138,7 +138,7 @@ namespace Zalriro.Start {
 
 		// The hero, its sensors, its start base and its powerups.
 		static GameObject Hero() {
-			GameObject go = Root("Hero");
+			GameObject go = Root("Player");
 			go.layer = 15;
 			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.5f);
@@ -153,7 +153,7 @@ namespace Zalriro.Start {
 			view._skinHead = Sprite(go, "Ant/Head item", "empty-ig");
 			view._skinMesosoma = Sprite(go, "Ant/Mesosoma item", "empty-ig");
 			view._skinGaster = Sprite(go, "Ant/Gaster item", "empty-ig");
-			view._gaster = Sprite(go, "Ant/Gaster", "gaster-ig");
+			view._gaster = Sprite(go, "Ant/Gaster", "");
 			GameObject sensor = Place(go, "Sensors/Borders checker", 0f, -0.3f);
 			Box(sensor, 0.3f, 0.3f, true);
 			sensor.AddComponent<GLBordersChecker>();
@@ -182,8 +182,8 @@ namespace Zalriro.Start {
 			Anim(bar, new RuntimeAnimatorController().AddState("Hidden", a => !a.GetBool("Visible"))
 				.AddState("Visible", a => a.GetBool("Visible") && !a.GetCurrentAnimatorStateInfo(0).IsName("Empty blop"))
 				.AddState("Empty blop", a => a.GetBool("Blop"), 0.25f, "Visible"));
-			Sprite(bar, "Jauge/Glow", "digging-bar-glow").gameObject.AddComponent<Tweenable>();
-			Child(bar, "Jauge/Level").AddComponent<tk2dClippedSprite>().SetSprite("digging-bar");
+			Sprite(bar, "Jauge/Glow", "").gameObject.AddComponent<Tweenable>();
+			Child(bar, "Jauge/Level").AddComponent<tk2dClippedSprite>();
 			Child(bar, "Jauge/Level").AddComponent<Tweenable>();
 			Text(bar, "Texts/Fill it up/Fill it up/Cost");
 			Button(bar, "Texts/Fill it up", bar, "ACT_Refill");
@@ -203,7 +203,7 @@ namespace Zalriro.Start {
 			Anim(motor, Visibility());
 			Button(motor, "", motor, null).SendMessageOnDownMethodName = "ACT_Click";
 			Anim(Child(motor, "Moto button sprite"));
-			Sprite(motor, "Moto button sprite", "motor-button");
+			Sprite(motor, "Moto button sprite", "");
 
 			GameObject steer = Place(ui, "Bottom/Controls", 0f, -4f);
 			GVPlayerControls player = steer.AddComponent<GVPlayerControls>();
@@ -252,7 +252,7 @@ namespace Zalriro.Start {
 			hourglass.AddComponent<GVHourglass>();
 			GameObject pheromon = Child(powerups, "Pheromon");
 			Anim(pheromon);
-			Sprite(pheromon, "Jauge", "pheromon-jauge").gameObject.AddComponent<Tweenable>();
+			Sprite(pheromon, "Jauge", "").gameObject.AddComponent<Tweenable>();
 			pheromon.AddComponent<GVPheromon>();
 			Button(pheromon, "Erase", pheromon, "ACT_Erase");
 			Button(pheromon, "Confirm", pheromon, "ACT_Confirm");
@@ -289,7 +289,7 @@ namespace Zalriro.Start {
 			item.SendMessageOnDownMethodName = down;
 			item.SendMessageOnUpMethodName = up;
 			item.SendMessageOnReleaseMethodName = "ACT_StopRotate";
-			return Sprite(go, "", "control-" + name.ToLowerInvariant());
+			return Sprite(go, "", "");
 		}
 
 		static void CrystalCounter(GameObject go) {
@@ -381,10 +381,11 @@ namespace Zalriro.Start {
 			return panels;
 		}
 
-		// A panel: Animator states Hidden and Visible; its StateMachineEvents sits on "Hidden" (back in its holder's place).
+		// A panel: Animator states Idle, Visible and Hidden; its StateMachineEvents sits on "Hidden" (the holder back in place).
 		static GameObject Panel<T>(GameObject panels, string name) where T : GVPanel {
 			GameObject go = Child(panels, name + "/Panel");
-			Anim(go, Visibility().AddBehaviour(new HiddenStateEvents()));
+			Anim(go, new RuntimeAnimatorController().AddState("Idle").AddState("Visible", a => a.GetBool("Visible"))
+				.AddState("Hidden", a => !a.GetBool("Visible") && a.GetCurrentAnimatorStateInfo(0).IsName("Visible")).AddBehaviour(new HiddenStateEvents()));
 			go.AddComponent<T>();
 			return go;
 		}

@@ -120,14 +120,15 @@ namespace Zalriro.Start {
 			Button(facebook, "Login", facebook, "ACT_Login");
 		}
 
+		// GVLevelSelection is added after its levels: GVLevelsBonus's VStart gathers the packs' levels, which GVLevelSelection's VStart
+		// unlocks when a pack is owned.
 		static void LevelSelectionView(GameObject menu) {
-			GVLevelSelection selection = AddView<GVLevelSelection>(menu, "LevelSelection", View.LevelSelection);
-			GameObject go = selection.gameObject;
+			GameObject go = Child(menu, "Views/LevelSelection");
 			Buttons(go, go, "Back", "ACT_Back", "Message", "ACT_Message", "Debug/Unlock all", "ACT_UnlockAll", "Debug/Lock all", "ACT_LockAll");
 			GameObject counter = Child(go, "Larva counter");
-			selection._larvaCounter = counter.AddComponent<GVLarvaCounter>();
-			selection._larvaCounter._total = Text(counter, "Total");
-			selection._larvaCounter._collected = Text(counter, "Collected");
+			GVLarvaCounter larvaCounter = counter.AddComponent<GVLarvaCounter>();
+			larvaCounter._total = Text(counter, "Total");
+			larvaCounter._collected = Text(counter, "Collected");
 			tk2dUIScrollableArea scroll = Child(go, "Scroll").AddComponent<tk2dUIScrollableArea>();
 			var tunnel = new tk2dSpriteAnimation { clips = new[] { new tk2dSpriteAnimationClip { name = "Tunnel", fps = 8,
 				frames = Enumerable.Range(0, 8).Select(i => new tk2dSpriteAnimationFrame()).ToArray() } } };
@@ -157,6 +158,7 @@ namespace Zalriro.Start {
 				}
 			}
 			scroll.ContentLength = 100f;
+			AddView<GVLevelSelection>(menu, "LevelSelection", View.LevelSelection)._larvaCounter = larvaCounter;
 		}
 
 		static void Level(GameObject parent, string id, int number, tk2dSpriteAnimation tunnel) {

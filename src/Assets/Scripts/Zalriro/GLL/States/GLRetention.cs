@@ -19,6 +19,13 @@ namespace Zalriro.GameLogic.Menu
 		private int _onFloor;
 		private float _elapsed;
 
+		// Each scene subscribes again: drop the listeners of the scene before.
+		internal override void VAwake()
+		{
+			CrystalsPopped = null;
+			base.VAwake();
+		}
+
 		internal override void VStart()
 		{
 			base.VStart();
