@@ -12,7 +12,7 @@ namespace Zalriro.Tests {
 	public class LevelObjectTests : GameTest {
 
 		const string Button = "tap Level/Standard Button/ClickableZone", RotatePan = "Level/Rotate Door/Pan", Launcher = "Level/Rail/Steam Launcher";
-		const string Reload = "tap HUD/UI Ingame/Top/Controls/Reload", Rotor = "Level/Steam Rotor";
+		const string Reload = "tap HUD/UI Ingame/Top/Controls/Reload", Rotor = "Level/Steam Rotor", SteamButton = "tap Level/Steam Button/ClickableZone";
 
 		static GameObject Find(string path) { return Host.Find(path); }
 		static string Sprite(string path) { return Find(path).GetComponent<tk2dSprite>().CurrentSprite.name; }
@@ -130,6 +130,22 @@ namespace Zalriro.Tests {
 			Drag(-3.5f, -4.5f);
 			Assert.True(Until(() => Sprite(Rotor) == "steam-captor-off", 1.5f));
 			Assert.Equal("door-rotate-small-pan-off", Sprite(RotatePan));
+		}
+
+		// A standard button turns the launcher under the terrain on and off; its steam blows the falling hero off the end zone.
+		[Fact]
+		public void TheSteamButtonTurnsTheLauncherAndItsSteamPushesTheFallingHero() {
+			Play("102");
+			Run(SteamButton, "wait 0.1");
+			Assert.Equal("standard-button-on", Sprite("Level/Steam Button/Sprite"));
+			Assert.Equal("steam-launcher-on", Sprite("Level/Steam Launcher"));
+			Assert.Equal("bellow-on", Sprite("Level/Steam Launcher/Bellow"));
+			Assert.True(Until(() => GLHero.instance.Position.x is > 1.5f and < 5f, 4f));
+			Assert.Equal(HeroState.FALLING, GLHero.instance.State);
+			Run(SteamButton, "wait 0.1");
+			Assert.Equal("standard-button-off", Sprite("Level/Steam Button/Sprite"));
+			Assert.Equal("steam-launcher-off", Sprite("Level/Steam Launcher"));
+			Assert.True(Until(() => GLLevelStates.instance.CurrentState == LevelState.Lost, 2f));
 		}
 
 		[Fact]

@@ -23,6 +23,8 @@ namespace Zalriro.Start {
 	//     (`touch down 4.8 -4.5`, `touch move 4.8 -3.5`, `touch up`). It blows pooled steam to the right: at y -4.5 the steam
 	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5): the rotor opens Rotate
 	//     Door, and closes it half a second after the steam stops reaching it.
+	//   `tap Level/Steam Button/ClickableZone` (-7, -3.3) turns Steam Launcher (-2.2, -3.7, off at start) on or off: its steam
+	//     blows right under the terrain and carries the falling hero past the end zone (it lands near x 4.8 and dies).
 	//   Automatic Door (8.5, -4) opens and closes by itself; Propeller (8.5, -0.8) turns; Collider Deactivator (8.5, -1.8)
 	//   drops its collider; Object Deactivator (4.8, -5.3) hides a layer-15 body that falls on it.
 	//   The older doors stand alone: Old Rotate Door (4.8, -2.3) cycles by itself, Old Slide Door (8.5, -2.8) opens at start.
@@ -64,18 +66,17 @@ namespace Zalriro.Start {
 			glRail._b = Place(rail, "B", 0f, 1f).transform;
 			glRail._rail = Place(rail, "Rail", 0f, 0f).transform;
 			glRail._rail.gameObject.AddComponent<tk2dTiledSprite>();
-			GameObject launcher = Place(rail, "Steam Launcher", 0f, -0.5f, "");
+			GVSteamLauncher launcher = Launcher(rail, "Steam Launcher", 0f, -0.5f, true);
+			launcher._draggable = true;
 			glRail._draggable = launcher.transform;
-			Linker(launcher);
-			Place(launcher, "Emitter", 0.5f, 0f);
-			Box(launcher, 0.6f, 0.6f, true);
-			launcher.AddComponent<Clickable>();
-			ParticleEmitter2D emitter = launcher.AddComponent<ParticleEmitter2D>();
-			emitter.m_lifetime = new Vector2(1.5f, 2f);
-			emitter.m_maxScaleAt = new Vector2(0.3f, 0.5f);
-			emitter.m_force = new Vector2(140f, 160f);
-			launcher.AddComponent<GLSteamLauncher>().m_activeAtStart = true;
-			launcher.AddComponent<GVSteamLauncher>()._draggable = true;
+			Box(launcher.gameObject, 0.6f, 0.6f, true);
+			launcher.gameObject.AddComponent<Clickable>();
+
+			GVSteamLauncher fallSteam = Launcher(level, "Steam Launcher", -2.2f, -3.7f, false);
+			fallSteam._bellow = Place(fallSteam.gameObject, "Bellow", 0f, -0.3f, "").GetComponent<tk2dSprite>();
+			Button<StandardButton>(level, "Steam Button", -7f, -3.3f, fallSteam.gameObject, null);
+			Place(level, "Steam Button/Sprite", 0f, 0f, "");
+			Box(Place(level, "Steam Button/ClickableZone", 0f, 0f), 0.8f, 0.8f, true).gameObject.AddComponent<Clickable>();
 
 			GameObject rotor = Button<SteamRotor>(level, "Steam Rotor", 7.5f, -3.5f, rotateDoor, "");
 			Box(Place(rotor, "Contact Zone", 0f, 0f), 0.4f, 0.8f, false).gameObject.AddComponent<SteamRotorContact>();
@@ -115,6 +116,19 @@ namespace Zalriro.Start {
 			particle._triggerCollider = Box(go, 0.4f, 0.4f, true);
 			Host.RegisterResource("Pools/Particles/Steam", go);
 			go.SetActive(true);
+		}
+
+		// A launcher blowing pooled steam to the right from its "Emitter"; its view shows it on or off.
+		static GVSteamLauncher Launcher(GameObject parent, string name, float x, float y, bool activeAtStart) {
+			GameObject go = Place(parent, name, x, y, "");
+			Linker(go);
+			Place(go, "Emitter", 0.5f, 0f);
+			ParticleEmitter2D emitter = go.AddComponent<ParticleEmitter2D>();
+			emitter.m_lifetime = new Vector2(1.5f, 2f);
+			emitter.m_maxScaleAt = new Vector2(0.3f, 0.5f);
+			emitter.m_force = new Vector2(140f, 160f);
+			go.AddComponent<GLSteamLauncher>().m_activeAtStart = activeAtStart;
+			return go.AddComponent<GVSteamLauncher>();
 		}
 
 		// A door closed at start that opens and closes in 1 s; an automatic one waits 1 s open and 1 s closed.

@@ -88,6 +88,7 @@ namespace Zalriro.Start {
 			Child(popups, "Powerup star").AddComponent<GVPowerupStar>();
 			Anim(Child(popups, "Powerup star"));
 			Sprite(popups, "Powerup star/Bonus/Bonus icon", "");
+			LevelPowerups.Create(levelId, logic, camera, level, hero, hud, panels, popups);
 
 			foreach (GameObject root in new[] { logic, pools, effects, input, camera, level, hero, hud, panels, popups })
 				root.SetActive(true);
@@ -408,7 +409,7 @@ namespace Zalriro.Start {
 		}
 
 		// The object at a path under parent ("" is parent itself), made with its missing parents at their parent's place.
-		static GameObject Child(GameObject parent, string path) {
+		internal static GameObject Child(GameObject parent, string path) {
 			Transform t = parent.transform;
 			foreach (string name in path.Split('/', System.StringSplitOptions.RemoveEmptyEntries)) {
 				Transform next = t.Find(name);
@@ -421,13 +422,13 @@ namespace Zalriro.Start {
 			return t.gameObject;
 		}
 
-		static GameObject Place(GameObject parent, string path, float x, float y) {
+		internal static GameObject Place(GameObject parent, string path, float x, float y) {
 			GameObject go = Child(parent, path);
 			go.transform.localPosition = new Vector3(x, y, 0f);
 			return go;
 		}
 
-		static BoxCollider2D Box(GameObject go, float width, float height, bool trigger) {
+		internal static BoxCollider2D Box(GameObject go, float width, float height, bool trigger) {
 			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 			box.size = new Vector2(width, height);
 			box.isTrigger = trigger;
@@ -465,14 +466,14 @@ namespace Zalriro.Start {
 			return label;
 		}
 
-		static tk2dSprite Sprite(GameObject parent, string path, string name) {
+		internal static tk2dSprite Sprite(GameObject parent, string path, string name) {
 			GameObject go = Child(parent, path);
 			tk2dSprite sprite = go.GetComponent<tk2dSprite>() ?? go.AddComponent<tk2dSprite>();
 			sprite.SetSprite(name);
 			return sprite;
 		}
 
-		static Animator Anim(GameObject go, RuntimeAnimatorController controller = null) {
+		internal static Animator Anim(GameObject go, RuntimeAnimatorController controller = null) {
 			Animator animator = go.AddComponent<Animator>();
 			animator.runtimeAnimatorController = controller;
 			return animator;

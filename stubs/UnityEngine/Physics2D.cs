@@ -58,7 +58,18 @@ namespace UnityEngine {
 		static readonly Dictionary<Pair, Contact> contacts = new Dictionary<Pair, Contact>();
 		static int stamp;
 
-		static Physics2D() { Host.onReset += () => { contacts.Clear(); gravity = new Vector2(0f, -9.81f); }; }
+		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+		static Physics2D() { Host.onReset += () => { contacts.Clear(); ignoredLayers.Clear(); gravity = new Vector2(0f, -9.81f); }; }
+
+		// The layer collision matrix (all pairs meet until a scene says otherwise): colliders of ignored layers neither collide nor trigger.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
+			if (ignore) ignoredLayers.Add(LayerPair(layer1, layer2)); else ignoredLayers.Remove(LayerPair(layer1, layer2));
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers.Contains(LayerPair(layer1, layer2)); }
+
+		static int LayerPair(int a, int b) { return Mathf.Min(a, b) * 32 + Mathf.Max(a, b); }
 
 		static List<Collider2D> Colliders(bool enabledOnly) {
 			var list = new List<Collider2D>(Object.FindObjectsOfType<Collider2D>());
@@ -81,6 +92,7 @@ namespace UnityEngine {
 					Rigidbody2D ba = bodies[i], bb = bodies[j];
 					if (ba is null && bb is null || ReferenceEquals(ba, bb)) continue;
 					Collider2D a = cols[i], b = cols[j];
+					if (ignoredLayers.Count > 0 && GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
 					bool trigger = a.isTrigger || b.isTrigger, dynA = ba is not null && !ba.isKinematic, dynB = bb is not null && !bb.isKinematic;
 					Rect ra = rects[i], rb = rects[j];
 					float ox = Mathf.Min(ra.xMax, rb.xMax) - Mathf.Max(ra.xMin, rb.xMin), oy = Mathf.Min(ra.yMax, rb.yMax) - Mathf.Max(ra.yMin, rb.yMin);

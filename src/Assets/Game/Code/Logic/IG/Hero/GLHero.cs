@@ -400,6 +400,7 @@ namespace Zalriro.GameLogic
 		void ResetState()
 		{
 			_collectedLarvas.Clear();
+			m_teleporting = false;
 			transform.position = _position;
 			transform.rotation = _rotation;
 			_body.isKinematic = false;
