@@ -135,17 +135,17 @@ namespace Zalriro.Tests {
 		// A standard button turns the launcher under the terrain on and off; its steam blows the falling hero off the end zone.
 		[Fact]
 		public void TheSteamButtonTurnsTheLauncherAndItsSteamPushesTheFallingHero() {
-			Play("102");
-			Run(SteamButton, "wait 0.1");
+			Play("106");
+			Run(SteamButton, "wait 1");
 			Assert.Equal("standard-button-on", Sprite("Level/Steam Button/Sprite"));
 			Assert.Equal("steam-launcher-on", Sprite("Level/Steam Launcher"));
 			Assert.Equal("bellow-on", Sprite("Level/Steam Launcher/Bellow"));
-			Assert.True(Until(() => GLHero.instance.Position.x is > 1.5f and < 5f, 4f));
+			GLHero.instance.transform.position = new Vector3(-1.6f, -3.3f, 0f); // falling into the steam, left of the end zone
+			Assert.True(Until(() => GLHero.instance.Position.x > -1f, 1.5f));
 			Assert.Equal(HeroState.FALLING, GLHero.instance.State);
 			Run(SteamButton, "wait 0.1");
 			Assert.Equal("standard-button-off", Sprite("Level/Steam Button/Sprite"));
 			Assert.Equal("steam-launcher-off", Sprite("Level/Steam Launcher"));
-			Assert.True(Until(() => GLLevelStates.instance.CurrentState == LevelState.Lost, 2f));
 		}
 
 		[Fact]

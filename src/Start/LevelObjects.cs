@@ -24,7 +24,7 @@ namespace Zalriro.Start {
 	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5): the rotor opens Rotate
 	//     Door, and closes it half a second after the steam stops reaching it.
 	//   `tap Level/Steam Button/ClickableZone` (-7, -3.3) turns Steam Launcher (-2.2, -3.7, off at start) on or off: its steam
-	//     blows right under the terrain and carries the falling hero past the end zone (it lands near x 4.8 and dies).
+	//     blows right under the terrain and carries a hero falling into it (from (-1.6, -3.3)) to the right.
 	//   Automatic Door (8.5, -4) opens and closes by itself; Propeller (8.5, -0.8) turns; Collider Deactivator (8.5, -1.8)
 	//   drops its collider; Object Deactivator (4.8, -5.3) hides a layer-15 body that falls on it.
 	//   The older doors stand alone: Old Rotate Door (4.8, -2.3) cycles by itself, Old Slide Door (8.5, -2.8) opens at start.

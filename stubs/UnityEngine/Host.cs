@@ -116,7 +116,7 @@ namespace UnityEngine {
 			quitRequested = quitSent = false;
 			foreach ((string p, Object asset) in Resources.registry) Forget(asset);
 			Resources.Reset();
-			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Camera.Reset();
+			Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Camera.Reset(); Random.InitState(0);
 			Application.dataPath = dataPath;
 			Application.loadedLevelName = "";
 			Application.loadedLevel = -1;
