@@ -9,6 +9,8 @@ using Zalriro.GameLogic.Interactive.Steam;
 using Zalriro.GameView.Interactive.Doors;
 using Zalriro.InteractiveObject;
 
+using static Zalriro.Start.SceneParts;
+
 namespace Zalriro.Start {
 
 	// The level's interactive objects, under "Level" (world units; LevelStart's terrain spans x -3.6..3.6, y -2.8..0).
@@ -179,25 +181,10 @@ namespace Zalriro.Start {
 
 		// The object at a path under parent (missing parents made at their parent's place), at a local position, with a sprite if named.
 		static GameObject Place(GameObject parent, string path, float x, float y, string sprite = null) {
-			Transform t = parent.transform;
-			foreach (string name in path.Split('/')) {
-				Transform next = t.Find(name);
-				if (next == null) {
-					next = new GameObject(name).transform;
-					next.SetParent(t, false);
-				}
-				t = next;
-			}
-			t.localPosition = new Vector3(x, y, 0f);
-			if (sprite != null) t.gameObject.AddComponent<tk2dSprite>().SetSprite(sprite);
-			return t.gameObject;
+			GameObject go = SceneParts.Place(parent, path, x, y);
+			if (sprite != null) go.AddComponent<tk2dSprite>().SetSprite(sprite);
+			return go;
 		}
 
-		static BoxCollider2D Box(GameObject go, float width, float height, bool trigger) {
-			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-			box.size = new Vector2(width, height);
-			box.isTrigger = trigger;
-			return box;
-		}
 	}
 }

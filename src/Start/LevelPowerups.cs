@@ -4,7 +4,7 @@ using Zalriro.GameLogic;
 using Zalriro.GameView;
 using Zalriro.GameView.HUD.Powerups;
 using Zalriro.GameView.Misc;
-using static Zalriro.Start.LevelStart;
+using static Zalriro.Start.SceneParts;
 
 namespace Zalriro.Start {
 

@@ -9,6 +9,8 @@ using Zalriro.GameView.Audio;
 using Zalriro.GameView.Menu;
 using Zalriro.GameView.States;
 
+using static Zalriro.Start.SceneParts;
+
 namespace Zalriro.Start {
 
 	// The "Main Menu" scene. Tap paths of the buttons (`tap PATH`):
@@ -345,56 +347,9 @@ namespace Zalriro.Start {
 			return p;
 		}
 
-		// The object at a path under parent ("" is parent itself), made with its missing parents.
-		static GameObject Child(GameObject parent, string path) {
-			Transform t = parent.transform;
-			foreach (string name in path.Split('/', System.StringSplitOptions.RemoveEmptyEntries)) {
-				Transform next = t.Find(name);
-				if (next == null) {
-					next = new GameObject(name).transform;
-					next.parent = t;
-				}
-				t = next;
-			}
-			return t.gameObject;
-		}
-
-		static tk2dUIItem Button(GameObject parent, string path, GameObject target, string method) {
-			GameObject go = Child(parent, path);
-			tk2dUIItem item = go.GetComponent<tk2dUIItem>() ?? go.AddComponent<tk2dUIItem>();
-			item.sendMessageTarget = target;
-			item.SendMessageOnClickMethodName = method;
-			return item;
-		}
-
 		// Pairs of path and method name.
 		static void Buttons(GameObject parent, GameObject target, params string[] pairs) {
 			for (int i = 0; i < pairs.Length; i += 2) Button(parent, pairs[i], target, pairs[i + 1]);
-		}
-
-		static tk2dTextMesh Text(GameObject parent, string path) {
-			GameObject go = Child(parent, path);
-			return go.GetComponent<tk2dTextMesh>() ?? go.AddComponent<tk2dTextMesh>();
-		}
-
-		static tk2dTextMeshLocalized Label(GameObject parent, string path, string key) {
-			Text(parent, path);
-			tk2dTextMeshLocalized label = Child(parent, path).AddComponent<tk2dTextMeshLocalized>();
-			label.m_localizedKey = key;
-			return label;
-		}
-
-		static tk2dSprite Sprite(GameObject parent, string path, string name) {
-			GameObject go = Child(parent, path);
-			tk2dSprite sprite = go.GetComponent<tk2dSprite>() ?? go.AddComponent<tk2dSprite>();
-			sprite.SetSprite(name);
-			return sprite;
-		}
-
-		static Animator Anim(GameObject go, RuntimeAnimatorController controller = null) {
-			Animator animator = go.AddComponent<Animator>();
-			animator.runtimeAnimatorController = controller;
-			return animator;
 		}
 
 		static void Audio(GameObject go, string clip, bool playOnAwake, bool loop) {
