@@ -132,16 +132,16 @@ namespace Zalriro.Tests {
 			Assert.Equal("door-rotate-small-pan-off", Sprite(RotatePan));
 		}
 
-		// A standard button turns the launcher under the terrain on and off; its steam blows the falling hero off the end zone.
+		// A standard button turns the launcher below the terrain on and off; its steam blows the hero, falling from the
+		// teleporter's target (x 1), off the end zone.
 		[Fact]
 		public void TheSteamButtonTurnsTheLauncherAndItsSteamPushesTheFallingHero() {
-			Play("106");
-			Run(SteamButton, "wait 1");
+			Play("102");
+			Run(SteamButton, "wait 0.1");
 			Assert.Equal("standard-button-on", Sprite("Level/Steam Button/Sprite"));
 			Assert.Equal("steam-launcher-on", Sprite("Level/Steam Launcher"));
 			Assert.Equal("bellow-on", Sprite("Level/Steam Launcher/Bellow"));
-			GLHero.instance.transform.position = new Vector3(-1.6f, -3.3f, 0f); // falling into the steam, left of the end zone
-			Assert.True(Until(() => GLHero.instance.Position.x > -1f, 1.5f));
+			Assert.True(Until(() => GLHero.instance.Position.x is > 1.25f and < 5f, 4f));
 			Assert.Equal(HeroState.FALLING, GLHero.instance.State);
 			Run(SteamButton, "wait 0.1");
 			Assert.Equal("standard-button-off", Sprite("Level/Steam Button/Sprite"));

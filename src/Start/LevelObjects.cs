@@ -25,8 +25,9 @@ namespace Zalriro.Start {
 	//     (`touch down 4.8 -4.5`, `touch move 4.8 -3.5`, `touch up`). It blows pooled steam to the right: at y -4.5 the steam
 	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5): the rotor opens Rotate
 	//     Door, and closes it half a second after the steam stops reaching it.
-	//   `tap Level/Steam Button/ClickableZone` (-7, -3.3) turns Steam Launcher (-2.2, -3.7, off at start) on or off: its steam
-	//     blows right under the terrain and carries a hero falling into it (from (-1.6, -3.3)) to the right.
+	//   `tap Level/Steam Button/ClickableZone` (-7, -3.3) turns Steam Launcher (-1.2, -3.8, off at start) on or off: its steam
+	//     blows right below the terrain (below the hero's sensor until it falls) and carries the hero, falling from x 1, off
+	//     the end zone (it lands far right, or on Object Deactivator).
 	//   Automatic Door (8.5, -4) opens and closes by itself; Propeller (8.5, -0.8) turns; Collider Deactivator (8.5, -1.8)
 	//   drops its collider; Object Deactivator (4.8, -5.3) hides a layer-15 body that falls on it.
 	//   The older doors stand alone: Old Rotate Door (4.8, -2.3) cycles by itself, Old Slide Door (8.5, -2.8) opens at start.
@@ -74,7 +75,7 @@ namespace Zalriro.Start {
 			Box(launcher.gameObject, 0.6f, 0.6f, true);
 			launcher.gameObject.AddComponent<Clickable>();
 
-			GVSteamLauncher fallSteam = Launcher(level, "Steam Launcher", -2.2f, -3.7f, false);
+			GVSteamLauncher fallSteam = Launcher(level, "Steam Launcher", -1.2f, -3.8f, false);
 			fallSteam._bellow = Place(fallSteam.gameObject, "Bellow", 0f, -0.3f, "").GetComponent<tk2dSprite>();
 			Button<StandardButton>(level, "Steam Button", -7f, -3.3f, fallSteam.gameObject, null);
 			Place(level, "Steam Button/Sprite", 0f, 0f, "");
