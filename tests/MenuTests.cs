@@ -129,13 +129,17 @@ namespace Zalriro.Tests {
 		}
 
 		[Fact]
-		public void BackFromALevelTheMenuOpensOnInventory() {
+		public void BackFromALevelTheMenuOpensOnTheLevelSelection() {
+			SaveWith101Won();
 			StartMenu();
 			GameObject kept = Object.FindObjectOfType<PersistentObject>().gameObject;
 			GLGlobalStates.instance.BackFromLevel = true; // as a level scene's GLGlobalStates sets it
 			Application.LoadLevel("Main Menu");
-			Run("wait 1");
+			Run("wait 2");
 			Assert.Equal(View.Inventory, GVNavigationManager.Instance.CurrentView);
+			Assert.True(NavIn("Play"));
+			Assert.True(AnimatorAt("Menu/Views/LevelSelection/Scroll/World 1/Level 102").GetBool("Unlock"));
+			Run("key Escape", "wait 1", "tap Menu/Views/Main/Inventory", "wait 1");
 			Assert.True(NavIn("Inventory"));
 			Assert.True(AnimatorAt("Menu/Transition").GetBool("Fade out"));
 			Assert.Same(kept, Object.FindObjectOfType<PersistentObject>().gameObject);

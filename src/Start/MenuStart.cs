@@ -55,10 +55,11 @@ namespace Zalriro.Start {
 			events.AddComponent<GLMenuEventsHandler>();
 
 			menu.AddComponent<GVNavigationManager>();
+			// Back from a level ("Direct play") the splash leads to the level selection, which leads back to Main, not to the Inventory.
 			Anim(menu, new RuntimeAnimatorController().AddState("Splash")
+				.AddState("Play", a => Shown(a) && a.GetInteger("View") == (int)View.LevelSelection || a.GetBool("Direct play") && In(a, "Splash"))
 				.AddState("Main idle pose", a => Shown(a) && a.GetInteger("View") <= (int)View.Main)
-				.AddState("Play", a => Shown(a) && a.GetInteger("View") == (int)View.LevelSelection)
-				.AddState("Inventory", a => Shown(a) && a.GetInteger("View") == (int)View.Inventory)
+				.AddState("Inventory", a => Shown(a) && a.GetInteger("View") == (int)View.Inventory && !In(a, "Play"))
 				.AddState("Shop", a => Shown(a) && a.GetInteger("View") == (int)View.Shop)
 				.AddBehaviour(new StateMachineEvents()));
 
@@ -94,6 +95,10 @@ namespace Zalriro.Start {
 
 		static bool Shown(Animator a) {
 			return a.GetBool("Loaded") || a.GetBool("Direct play");
+		}
+
+		static bool In(Animator a, string state) {
+			return a.GetCurrentAnimatorStateInfo(0).IsName(state);
 		}
 
 		static void MainView(GameObject menu, GameObject crystal) {
