@@ -48,6 +48,7 @@ namespace Zalriro.Tests {
 			Run("tap " + MAIN + "Inventory", "wait 1", "tap " + HEADS + "Crematogaster/Button", "wait 1");
 			Assert.Equal("Crematogaster", TextAt(INV + "Selection/Description/Title"));
 			Assert.Equal("500", TextAt(INV + "Selection/Buy/Price"));
+			Assert.Equal(new[] { "Crematogaster" }, At(HEADS).GetComponentsInChildren<GVCustomItem>().Where(i => i.m_selectedLayout.activeSelf).Select(i => i.name));
 			Assert.Equal(new[] { 7, 5, 6 }, new[] { "Head", "Mesosoma", "Gaster" }.Select(p => At(INV + "Slider/" + p + " items").GetComponentsInChildren<GVCustomItem>().Length));
 			Run("tap " + INV + "Selection/Buy", "wait 1");
 			Assert.True(Visible("NoCrystal"));
@@ -187,7 +188,7 @@ namespace Zalriro.Tests {
 		}
 
 		[Fact]
-		public void TheCutscenePlaysOnceAndRateOpensOnTheSeventhStart() {
+		public void TheCutscenePlaysOnceThenOnItsWorldButtonAndRateOpensOnTheSeventhStart() {
 			StartMenu();
 			Assert.True(Logged("PlayFullScreenMovie cutscene-1.mp4"));
 			Assert.False(Visible("Rate"));
@@ -195,6 +196,8 @@ namespace Zalriro.Tests {
 			Restart();
 			Assert.False(Logged("PlayFullScreenMovie"));
 			Assert.True(Visible("Rate"));
+			Run("tap Menu/Views/LevelSelection/Scroll/World 1/Cutscene", "wait 1", "tap Menu/Views/LevelSelection/Scroll/World 2/Cutscene", "wait 1");
+			Assert.True(Logged("PlayFullScreenMovie cutscene-1.mp4") && Logged("PlayFullScreenMovie cutscene-2.mp4"));
 			Run("tap Menu/Popups/Rate/Rate", "wait 1");
 			Assert.True(Logged("OpenURL http://route.example/?location=antyzandstore"));
 			Assert.False(Visible("Rate"));

@@ -20,6 +20,7 @@ namespace Zalriro.Start {
 	//     Top Panel/Google play, Top Panel/Google play/Achievements, Top Panel/Google play/Leaderboard
 	//   Menu/Views/LevelSelection/ Back, Message, Debug/Unlock all, Debug/Lock all,
 	//     Scroll/World N/Level ID/Level button (ID from config/worlds: 101..160, 201..240), Scroll/World 1/fossil, Scroll/World 2/amber,
+	//     Scroll/World N/Cutscene (replays the world's cutscene),
 	//     Scroll/World 1/Levels bonus/Level 1 - 3/Level 103X/Level button, .../Level 1 - 3/Buy (packs: Level 4 - 6, Level 7 - 9)
 	//   Menu/Views/Inventory/ Back, Show off, Bodyparts/Head, Bodyparts/Mesosoma, Bodyparts/Gaster, Selection/Buy,
 	//     Slider/Head items/NAME/Button (NAME: the item's localized name; also Mesosoma items, Gaster items)
@@ -151,6 +152,7 @@ namespace Zalriro.Start {
 				story._key = key;
 				story._sprite = Sprite(w, key, key);
 				Button(w, key, story.gameObject, "ACT_OpenDescription");
+				Button(w, "Cutscene", w, "PlayCutScene");
 				int n = 0, bonus = 0;
 				foreach (LevelXML level in world.levels) {
 					GameObject parent = w;
@@ -316,6 +318,7 @@ namespace Zalriro.Start {
 			item.m_statusSprite = Sprite(go, "Status", "customize-icon-equiped");
 			item.m_statusBG = Sprite(go, "Status bg", "");
 			item.m_selectedLayout = Child(go, "Selected");
+			item.m_selectedLayout.SetActive(false);
 			Host.RegisterResource("Prefabs/Custom item", go);
 			go.SetActive(true);
 			return go;
