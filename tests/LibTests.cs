@@ -168,6 +168,7 @@ namespace Zalriro.Tests {
 			string encrypted = EncryptUtils.Encrypt("larvas=12");
 			Assert.NotEqual("larvas=12", encrypted);
 			Assert.Equal("larvas=12", EncryptUtils.Decrypt(encrypted));
+			Assert.Equal("larvas=12", SOLLETRO.Security.Encrypter.Decrypt("AAECAwQFBgcICQoLDA0OD4rZDSGprM7+tcUxyX/eoOs=")); // an IV, then AES-256-CBC
 		}
 	}
 }
