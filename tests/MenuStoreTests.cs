@@ -148,6 +148,10 @@ namespace Zalriro.Tests {
 			Run("tap " + MAIN + "Top Panel/Google play", "tap " + MAIN + "Top Panel/Google play/Achievements", "tap " + MAIN + "Top Panel/Google play/Leaderboard");
 			Assert.True(Logged("Google Play Games: signed in"));
 			Assert.True(Logged("Google Play Games: achievements window") && Logged("Google Play Games: leaderboard window") && !Logged("refused"));
+			Run("tap " + MAIN + "Top Panel/Settings/Settings", "tap Menu/Popups/Settings/Google play");
+			Assert.False(GLGooglePlay.instance.IsAuthenticated);
+			Run("tap Menu/Popups/Settings/Google play", "tap Menu/Popups/Settings/Close", "wait 1");
+			Assert.True(GLGooglePlay.instance.IsAuthenticated);
 			Run("tap " + SHOP + "Free/Like", "wait 1");
 			Sync("ConfirmGPS/Save");
 			Assert.True(File.Exists(Path.Combine(dataPath, "gps-save.sav")));

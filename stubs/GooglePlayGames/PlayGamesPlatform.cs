@@ -1,4 +1,4 @@
-// Stand-in for Google Play Games for Unity (PlayGamesPlatform, PlayGamesLocalUser): sign-in answers a local user (id "local", name "Player"), the UI windows are logged; state is fresh for each data folder.
+// Stand-in for Google Play Games for Unity (PlayGamesPlatform, PlayGamesLocalUser): sign-in answers a local user (id "local", name "Player"), sign-out forgets it, the UI windows are logged; state is fresh for each data folder.
 using System;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -20,6 +20,13 @@ namespace GooglePlayGames {
 			userName = "Player";
 			Debug.Log("Google Play Games: signed in as " + userName + " (" + id + ")");
 			if(callback != null) callback(true);
+		}
+
+		internal void SignOut() {
+			authenticated = false;
+			id = string.Empty;
+			userName = string.Empty;
+			Debug.Log("Google Play Games: signed out");
 		}
 	}
 
@@ -43,6 +50,10 @@ namespace GooglePlayGames {
 		PlayGamesPlatform() {
 			localUser = new PlayGamesLocalUser();
 			SavedGame = new LocalSavedGameClient(localUser);
+		}
+
+		public void SignOut() {
+			localUser.SignOut();
 		}
 
 		public void ShowAchievementsUI() {

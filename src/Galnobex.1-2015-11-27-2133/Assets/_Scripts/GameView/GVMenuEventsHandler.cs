@@ -182,6 +182,15 @@ namespace Zalriro.GameView.States
 				GDCommands.ToggleAcceleroControl();
 			};
 
+			m_settings.OnGooglePlayConnect += () =>
+			{
+				GLCommands.GPSAction(GPSActionEnum.Login);
+			};
+			m_settings.OnGooglePlayDisconnect += () =>
+			{
+				GLCommands.GPSAction(GPSActionEnum.Logout);
+			};
+
 			m_settings.OnSyncGameAction += () =>
 			{
 				GVNavigationManager.OpenPopup(Popup.ConfirmGPS);

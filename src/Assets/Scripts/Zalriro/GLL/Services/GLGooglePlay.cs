@@ -74,6 +74,11 @@ namespace Zalriro.GameLogic
 			});
 		}
 
+		public void SignOut()
+		{
+			PlayGamesPlatform.Instance.SignOut();
+		}
+
 		public void ShowAchievementsWindow()
 		{
 			PlayGamesPlatform.Instance.ShowAchievementsUI();

@@ -1,6 +1,6 @@
 namespace Zalriro.GameLogic
 {
-	public enum GPSActionEnum { Login, ShowAchievements, ShowLeaderboard }
+	public enum GPSActionEnum { Login, ShowAchievements, ShowLeaderboard, Logout }
 
 	public enum ErrorType { LOGIN, LOGOUT, FEED }
 }

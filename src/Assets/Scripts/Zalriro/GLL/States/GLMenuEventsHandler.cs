@@ -48,6 +48,10 @@ namespace Zalriro.GameLogic.States
 				case GPSActionEnum.ShowLeaderboard:
 					GLGooglePlay.instance.ShowLeaderboardWindow();
 					break;
+				case GPSActionEnum.Logout:
+					GLGooglePlay.instance.SignOut();
+					OnGPSStateChanged(new GPSStateChangedEventArgs(GPSState.LoggedOut));
+					break;
 				default:
 					break;
 			}
