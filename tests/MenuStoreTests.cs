@@ -152,6 +152,9 @@ namespace Zalriro.Tests {
 			Assert.False(GLGooglePlay.instance.IsAuthenticated);
 			Run("tap Menu/Popups/Settings/Google play", "tap Menu/Popups/Settings/Close", "wait 1");
 			Assert.True(GLGooglePlay.instance.IsAuthenticated);
+			Run("tap " + MAIN + "Play", "wait 1", "tap Menu/Views/LevelSelection/Scroll/World 1/fossil", "tap Menu/Popups/Message/Close", "tap Menu/Views/LevelSelection/Back", "wait 1");
+			Run("tap " + MAIN + "Top Panel/Google play/Achievements");
+			Assert.True(Logged("Google Play Games: achievements window (unlocked: story.fossil)"));
 			Run("tap " + SHOP + "Free/Like", "wait 1");
 			Sync("ConfirmGPS/Save");
 			Assert.True(File.Exists(Path.Combine(dataPath, "gps-save.sav")));

@@ -1,5 +1,6 @@
-// Stand-in for Google Play Games for Unity (PlayGamesPlatform, PlayGamesLocalUser): sign-in answers a local user (id "local", name "Player"), sign-out forgets it, the UI windows are logged; state is fresh for each data folder.
+// Stand-in for Google Play Games for Unity (PlayGamesPlatform, PlayGamesLocalUser): sign-in answers a local user (id "local", name "Player"), sign-out forgets it, unlocked achievements are kept, the UI windows are logged (the achievements window with the unlocked ids); state is fresh for each data folder.
 using System;
+using System.Collections.Generic;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 
@@ -46,6 +47,7 @@ namespace GooglePlayGames {
 
 		public PlayGamesLocalUser localUser { get; private set; }
 		public ISavedGameClient SavedGame { get; private set; }
+		readonly List<string> _unlocked = new List<string>();
 
 		PlayGamesPlatform() {
 			localUser = new PlayGamesLocalUser();
@@ -56,8 +58,14 @@ namespace GooglePlayGames {
 			localUser.SignOut();
 		}
 
+		public void UnlockAchievement(string achievementID, Action<bool> callback) {
+			if(!_unlocked.Contains(achievementID)) _unlocked.Add(achievementID);
+			Debug.Log("Google Play Games: achievement " + achievementID + " unlocked");
+			if(callback != null) callback(true);
+		}
+
 		public void ShowAchievementsUI() {
-			Debug.Log("Google Play Games: achievements window" + (localUser.authenticated ? string.Empty : " refused: not signed in"));
+			Debug.Log("Google Play Games: achievements window" + (localUser.authenticated ? " (unlocked: " + string.Join(", ", _unlocked) + ")" : " refused: not signed in"));
 		}
 
 		public void ShowLeaderboardUI() {

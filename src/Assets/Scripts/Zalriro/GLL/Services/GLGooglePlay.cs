@@ -79,6 +79,11 @@ namespace Zalriro.GameLogic
 			PlayGamesPlatform.Instance.SignOut();
 		}
 
+		public void UnlockAchievement(string achievementId)
+		{
+			if (IsAuthenticated) PlayGamesPlatform.Instance.UnlockAchievement(achievementId, null);
+		}
+
 		public void ShowAchievementsWindow()
 		{
 			PlayGamesPlatform.Instance.ShowAchievementsUI();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Zalriro.GameLogic.Menu
 {
-	// The player's achievements: finding a story object of the menu unlocks its achievement once ("story.<object>").
+	// The player's achievements: finding a story object of the menu unlocks its achievement once ("story.<object>"), reported to Google Play when signed in.
 	public class GLAchievements
 	{
 		private const string KEY_PREFIX = "achievement.";
@@ -22,6 +22,7 @@ namespace Zalriro.GameLogic.Menu
 				return;
 			PlayerPrefs.SetInt(KEY_PREFIX + achievementId, 1);
 			Debug.Log("Achievement unlocked: " + achievementId);
+			GLGooglePlay.instance.UnlockAchievement(achievementId);
 		}
 	}
 }
