@@ -145,6 +145,8 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void GooglePlaySignsInOnMainAndTheSyncPopupSavesAndLoadsTheGame() {
 			StartMenu();
+			Sync("ConfirmGPS/Save"); // not signed in: iCloud
+			Assert.True(File.Exists(Path.Combine(dataPath, "icloud-kvs.dat")) && !Visible("Loading"));
 			Run("tap " + MAIN + "Top Panel/Google play", "tap " + MAIN + "Top Panel/Google play/Achievements", "tap " + MAIN + "Top Panel/Google play/Leaderboard");
 			Assert.True(Logged("Google Play Games: signed in"));
 			Assert.True(Logged("Google Play Games: achievements window") && Logged("Google Play Games: leaderboard window") && !Logged("refused"));

@@ -508,6 +508,7 @@ namespace Zalriro.GameData
                 string serializedData = JSONCoder.Serialize(ModelGame);
                 string encrypted = Encrypter.Encrypt(serializedData);
                 GLICloud.Save(encrypted);
+                OnRemoteDataSaved();
             }
             else if (action == SyncAction.Load)
             {
