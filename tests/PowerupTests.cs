@@ -163,7 +163,7 @@ namespace Zalriro.Tests {
 		}
 
 		// The bar's "Fill it up" buys the refill (50): the bar is full. The Start panel's Free Cam (free once at 111, its tutorial
-		// level) previews the level with the camera the preview bar drags; Release starts it.
+		// level) previews the level with the camera the preview bar drags; Release starts it. Then it costs 30, off the counter at once.
 		[Fact]
 		public void TheRefillFillsTheBarAndTheFreeCamPreviewsTheLevel() {
 			Play("108", 50);
@@ -187,10 +187,13 @@ namespace Zalriro.Tests {
 			Run("touch up", "tap HUD/UI Ingame/Left/Preview bar/Release", "wait 1");
 			Assert.Equal(LevelState.Started, State);
 
+			GLStore.MenuInstance.GiveCrystals(50);
 			Host.LoadScene("111");
 			Run("wait 0.5");
 			Assert.True(Active("Panels/Start/Panel/Start Game"));
 			Assert.Equal("30", Text("Panels/Start/Panel/Free Cam/Button/Crystal Cost"));
+			Run("tap Panels/Start/Panel/Free Cam/Button", "wait 0.5");
+			Assert.Equal("20", Text("Panels/Start/Panel/Crystal counter/Balance"));
 		}
 
 		// An ad is due after the most play time, or at a win after the least; it shows only from its level on.

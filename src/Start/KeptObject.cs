@@ -41,7 +41,7 @@ namespace Zalriro.Start {
 			GameObject scene = new GameObject("Scene services");
 			scene.SetActive(false);
 			scene.AddComponent<Localize>().m_fallbackLanguage = SystemLanguage.English;
-			scene.AddComponent<TimerUtil>();
+			scene.AddComponent<TimerUtil>().pauseLayer = -1;
 			scene.AddComponent<TimeUtils>();
 			scene.SetActive(true);
 			return kept == null ? go : kept.gameObject;
