@@ -140,6 +140,16 @@ namespace Zalriro.Tests {
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<GLToolboxItem>());
 		}
 
+		// A plank held by finger 0 turns with finger 1 around it (from right of it to above it: 90 degrees).
+		[Fact]
+		public void AToolboxItemHeldByOneFingerIsTurnedByASecond() {
+			Play("114");
+			Assert.True(Until(() => In(Toolbox, "Shown"), 2f));
+			Run("touch down -6 -1", "wait 0.1", "touch move -2 -0.9", "wait 0.5");
+			Run("touch down -1 -0.9 1", "wait 0.1", "touch move -2 0.1 1", "wait 0.1", "touch up 1", "touch up", "wait 0.1");
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<GLToolboxItem>(), i => Math.Abs(i.transform.eulerAngles.z - 90f) < 0.1f);
+		}
+
 		// Pheromone from its box (115): the hero waits for a path drawn with a finger (Erase clears it), then follows it,
 		// digging; its bubble stays upright as it turns.
 		[Fact]

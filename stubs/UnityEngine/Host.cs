@@ -356,9 +356,9 @@ namespace UnityEngine {
 				switch (w[0]) {
 					case "wait": Wait(Num(w[1])); break;
 					case "tap": Tap(rest); break;
-					case "touch" when w[1] == "down": Input.TouchDown(Num(w[2]), Num(w[3])); break;
-					case "touch" when w[1] == "move": Input.TouchMove(Num(w[2]), Num(w[3])); break;
-					case "touch" when w[1] == "up": Input.TouchUp(); break;
+					case "touch" when w[1] == "down": Input.TouchDown(Num(w[2]), Num(w[3]), Finger(w, 4)); break;
+					case "touch" when w[1] == "move": Input.TouchMove(Num(w[2]), Num(w[3]), Finger(w, 4)); break;
+					case "touch" when w[1] == "up": Input.TouchUp(Finger(w, 2)); break;
 					case "key": Input.Key(Enum.Parse<KeyCode>(w[1], true)); break;
 					case "axis": Input.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Num(w[^1])); break;
 					case "accel": Input.acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); break;
@@ -376,6 +376,7 @@ namespace UnityEngine {
 			return false;
 		}
 		static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+		static int Finger(string[] w, int i) { return w.Length > i ? int.Parse(w[i], CultureInfo.InvariantCulture) : 0; }
 
 		// A tk2dUIItem is clicked (then one frame); anything else gets a touch that begins and ends at its position (two frames).
 		static void Tap(string path) {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (engine core): Input, set only through Host.Execute (touch, key, axis, accel). One finger; the mouse mirrors it.
+// Stand-in for UnityEngine (engine core): Input, set only through Host.Execute (touch, key, axis, accel). A touch per finger id; the mouse mirrors finger 0.
 using System;
 using System.Collections.Generic;
 
@@ -26,17 +26,17 @@ namespace UnityEngine {
 		static readonly Queue<Action> events = new();
 		static readonly HashSet<KeyCode> held = new(), down = new(), up = new();
 		static readonly Dictionary<string, float> axes = new();
-		static Touch touch;
-		static bool touching, mouseHeld, mouseDown, mouseUp;
+		static readonly List<Touch> fingers = new();
+		static bool mouseHeld, mouseDown, mouseUp;
 		static Vector3 mouse;
 
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static Vector3 acceleration { get; internal set; }
-		public static int touchCount { get { return touching ? 1 : 0; } }
-		public static Touch[] touches { get { return touching ? new[] { touch } : new Touch[0]; } }
+		public static int touchCount { get { return fingers.Count; } }
+		public static Touch[] touches { get { return fingers.ToArray(); } }
 		public static Touch GetTouch(int index) {
-			if (!touching || index != 0) throw new ArgumentException("Index out of bounds.");
-			return touch;
+			if (index < 0 || index >= fingers.Count) throw new ArgumentException("Index out of bounds.");
+			return fingers[index];
 		}
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
@@ -50,38 +50,53 @@ namespace UnityEngine {
 
 		internal static bool pending { get { return events.Count > 0; } }
 
-		// A Began or Moved touch becomes Stationary, an Ended one goes; a key pressed last frame is up; then the next event.
+		// Began or Moved touches become Stationary, Ended ones go; a key pressed last frame is up; then the next event.
 		internal static void BeginFrame() {
 			down.Clear();
 			up.Clear();
 			up.UnionWith(held);
 			held.Clear();
 			mouseDown = mouseUp = false;
-			if (touching) {
-				if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) touching = false;
-				else { touch.phase = TouchPhase.Stationary; touch.deltaPosition = Vector2.zero; }
+			fingers.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+			for (int i = 0; i < fingers.Count; i++) {
+				Touch t = fingers[i];
+				t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero;
+				fingers[i] = t;
 			}
 			if (events.Count > 0) events.Dequeue()();
 		}
 
-		internal static void TouchDown(float x, float y) {
+		static int Finger(int id) { return fingers.FindIndex(t => t.fingerId == id); }
+		static void Begin(int finger, float x, float y) {
+			Touch t = new Touch { fingerId = finger, position = new Vector2(x, y), phase = TouchPhase.Began, tapCount = 1 };
+			int i = Finger(finger);
+			if (i < 0) fingers.Add(t);
+			else fingers[i] = t;
+			if (finger == 0) mouseHeld = mouseDown = true;
+		}
+
+		internal static void TouchDown(float x, float y, int finger = 0) {
 			events.Enqueue(() => {
-				touch = new Touch { fingerId = 0, position = new Vector2(x, y), phase = TouchPhase.Began, tapCount = 1 };
-				touching = mouseHeld = mouseDown = true;
-				mouse = new Vector3(x, y, 0f);
+				Begin(finger, x, y);
+				if (finger == 0) mouse = new Vector3(x, y, 0f);
 			});
 		}
-		internal static void TouchMove(float x, float y) {
+		internal static void TouchMove(float x, float y, int finger = 0) {
 			events.Enqueue(() => {
-				if (!touching) { touch = new Touch { fingerId = 0, position = new Vector2(x, y), phase = TouchPhase.Began, tapCount = 1 }; touching = mouseHeld = mouseDown = true; }
-				else { touch.deltaPosition = new Vector2(x, y) - touch.position; touch.position = new Vector2(x, y); touch.phase = TouchPhase.Moved; }
-				mouse = new Vector3(x, y, 0f);
+				int i = Finger(finger);
+				if (i < 0) Begin(finger, x, y);
+				else { Touch t = fingers[i]; t.deltaPosition = new Vector2(x, y) - t.position; t.position = new Vector2(x, y); t.phase = TouchPhase.Moved; fingers[i] = t; }
+				if (finger == 0) mouse = new Vector3(x, y, 0f);
 			});
 		}
-		internal static void TouchUp() {
+		internal static void TouchUp(int finger = 0) {
 			events.Enqueue(() => {
-				if (!touching) return;
-				touch.phase = TouchPhase.Ended;
+				int i = Finger(finger);
+				if (i < 0) return;
+				Touch t = fingers[i];
+				t.phase = TouchPhase.Ended;
+				fingers[i] = t;
+				if (finger != 0) return;
 				mouseHeld = false;
 				mouseUp = true;
 			});
@@ -91,8 +106,8 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			events.Clear(); held.Clear(); down.Clear(); up.Clear(); axes.Clear();
-			touching = mouseHeld = mouseDown = mouseUp = false;
-			touch = default;
+			fingers.Clear();
+			mouseHeld = mouseDown = mouseUp = false;
 			mouse = Vector3.zero;
 			acceleration = Vector3.zero;
 			multiTouchEnabled = true;

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (engine core): Transform, a real hierarchy of local position, rotation and scale (world = parents' TRS).
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine {
 	public class Transform : Component, IEnumerable {
@@ -25,6 +26,7 @@ namespace UnityEngine {
 			set { localRot = parentValue is null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		internal override string ShowInfo() { float z = localEulerAngles.z; return z == 0f ? null : "z=" + z.ToString("0.#", CultureInfo.InvariantCulture); }
 		internal Vector3 lossyScale { get { return parentValue is null ? localScl : Vector3.Scale(parentValue.lossyScale, localScl); } }
 
 		public Vector3 TransformPoint(Vector3 p) {
