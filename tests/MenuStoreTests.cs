@@ -107,7 +107,7 @@ namespace Zalriro.Tests {
 		}
 
 		[Fact]
-		public void ABonusPackBoughtWithCrystalsUnlocksItsBonusLevelAndStaysUnlocked() {
+		public void ABonusPackBoughtWithCrystalsUnlocksItsBonusLevelWhoseWinGivesItsItemAndBothStay() {
 			World world = new World(1) { levels = new[] { "101", "102", "103" }.Select(id => new Level(id) { succeed = true }).ToArray() };
 			new SaveJob { ObjectToSave = new ModelGame { worlds = new[] { world } }, Path = Path.Combine(dataPath, "d27ae88cddc45a5071f2a7670dcb59f6") }.Start();
 			StartMenu();
@@ -119,10 +119,18 @@ namespace Zalriro.Tests {
 			Assert.Equal(0, Crystals);
 			Assert.Equal(2, AnimatorAt(PACK1).GetInteger("State"));
 			Assert.True(AnimatorAt(PACK1 + "/Level 103X").GetBool("Unlock"));
+			Level won = GDDataManager.ModelGame.worlds[0].levels.First(l => l.levelId == "103X");
+			won.succeed = true;
+			GDDataManager.ModelGame.currentLevelData = won; // back from a won level 103X, as the level scene leaves it
+			Run("tap Menu/Views/LevelSelection/Back", "tap " + MAIN + "Play", "wait 1", "tap Menu/Popups/AntTutorial/Ant/Bubble/Inventory", "wait 1",
+				"tap " + INV + "Selection/Buy", "wait 1");
+			Assert.Equal("Crystal washer", TextAt(INV + "Selection/Description/Title"));
+			Assert.True(StoreInventory.IsVirtualGoodEquipped("customItem.cristalWasher")); // owned: equipped with no crystals
 			Restart();
 			Run("tap " + MAIN + "Play", "wait 1");
 			Assert.Equal(2, AnimatorAt(PACK1).GetInteger("State"));
 			Assert.True(AnimatorAt(PACK1 + "/Level 103X").GetBool("Unlocked"));
+			Assert.True(Owned("customItem.cristalWasher"));
 		}
 
 		[Fact]

@@ -37,6 +37,7 @@ namespace Zalriro.GameLogic
 		bool BuyItem(string itemId);
 		bool EquipItem(string itemId);
 		bool HasGood(string itemId);
+		void GiveItem(string itemId, int amount = 1);
 		void GiveCrystals(int amount);
 		void DoFreeAction(string storeId);
 		string GetItemEquippedInCategory(VirtualCategory category);

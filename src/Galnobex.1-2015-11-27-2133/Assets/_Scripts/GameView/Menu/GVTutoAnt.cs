@@ -7,6 +7,7 @@ using Lib.GameEngine.States;
 using Lib.Utils;
 using Zalriro.GameData.Models;
 using Zalriro.GameData;
+using Zalriro.GameLogic;
 
 
 namespace Zalriro.GameView.Menu
@@ -231,16 +232,19 @@ namespace Zalriro.GameView.Menu
 			case -103:
 				spriteId = this._item.GetSpriteIdByName(CRISTAL_WASHER_SPRITE);
 				this.ItemId = "customItem.cristalWasher";
+				GLStore.MenuInstance.GiveItem(this.ItemId);
 				found = true;
 				break;
 			case -106:
 				spriteId = this._item.GetSpriteIdByName(COSMONAUT_HELMET_SPRITE);
 				this.ItemId = "customItem.cosmonautHelmet";
+				GLStore.MenuInstance.GiveItem(this.ItemId);
 				found = true;
 				break;
 			case -109:
 				spriteId = this._item.GetSpriteIdByName(JETPACK_SPRITE);
 				this.ItemId = "customItem.jetpack";
+				GLStore.MenuInstance.GiveItem(this.ItemId);
 				found = true;
 				break;
 			case 109:
