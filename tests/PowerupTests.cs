@@ -268,7 +268,7 @@ namespace Zalriro.Tests {
 			}
 		}
 
-		// Win: Connect ranks the player among the stand-in friends, Share posts the score. Lose (logged in): the friend to beat.
+		// Win: Connect ranks the player among the stand-in friends, Me and Top switch the thumbnails, Share posts the score. Lose (logged in): the friend to beat.
 		[Fact]
 		public void FacebookRanksTheWinnerAndNamesTheFriendToBeatOnLose() {
 			Play("102");
@@ -276,9 +276,14 @@ namespace Zalriro.Tests {
 			Run("tap Panels/Win/Panel/Facebook Panel/Connect", "tap Panels/Win/Panel/Share", "wait 0.1");
 			Assert.Equal(1, Anim("Panels/Win/Panel").GetInteger("State"));
 			string thumbs = "Panels/Win/Panel/Facebook Panel/Connected/Thumbnails/Top/Profile #";
-			Assert.Equal(new[] { "Ana", "Player", "Leo" }, new[] { 1, 2, 3 }.Select(i => Text(thumbs + i + "/TextName")));
-			Assert.Equal("2.", Text(thumbs + "2/TextRanking"));
-			Assert.True(Active(thumbs + "2/Picture BG") && !Active(thumbs + "1/Picture BG"));
+			Assert.Equal(new[] { "Ana", "Mia", "Player" }, new[] { 1, 2, 3 }.Select(i => Text(thumbs + i + "/TextName")));
+			Assert.Equal("3.", Text(thumbs + "3/TextRanking"));
+			Assert.True(Active(thumbs + "3/Picture BG") && !Active(thumbs + "1/Picture BG"));
+			Assert.Equal(new[] { "Mia", "Player", "Leo" }, new[] { 4, 5, 6 }.Select(i => Text(thumbs.Replace("Top", "Me") + i + "/TextName")));
+			Run("tap Panels/Win/Panel/Facebook Panel/Connected/Controls/Me Ranking Control");
+			Assert.True(Anim("Panels/Win/Panel").GetBool("Me"));
+			Run("tap Panels/Win/Panel/Facebook Panel/Connected/Controls/Top Ranking Control");
+			Assert.False(Anim("Panels/Win/Panel").GetBool("Me"));
 			Assert.NotNull(Find(thumbs + "1/Picture Mask/ProfileImage").GetComponent<Renderer>().material.mainTexture);
 			Assert.True(Logged("Facebook: Feed"));
 

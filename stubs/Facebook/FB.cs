@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK 6 for Unity (FB, FBResult, FacebookDelegate, Facebook.HttpMethod): a local user and two stand-in friends held in memory (fresh for each data folder), every call logged and answered at once.
+// Stand-in for the Facebook SDK 6 for Unity (FB, FBResult, FacebookDelegate, Facebook.HttpMethod): a local user and four stand-in friends held in memory (fresh for each data folder), every call logged and answered at once.
 using System.Collections.Generic;
 using System.Linq;
 using Facebook;
@@ -37,6 +37,8 @@ public static class FB {
 			new User { id = "10000001", first_name = "Player" },
 			new User { id = "10000002", first_name = "Ana", score = 4200 },
 			new User { id = "10000003", first_name = "Leo", score = 900 },
+			new User { id = "10000004", first_name = "Mia", score = 2600 },
+			new User { id = "10000005", first_name = "Tom", score = 350 },
 		};
 		public User Me { get { return users[0]; } }
 		public string NewId() { return (++lastId).ToString(); }
