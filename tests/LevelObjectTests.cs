@@ -37,6 +37,7 @@ namespace Zalriro.Tests {
 			Run($"touch down 4.8 {fromY}", $"touch move 4.8 {(fromY + toY) / 2f}", "wait 0.05", $"touch move 4.8 {toY}", "wait 0.05", "touch up", "wait 0.05");
 		}
 
+		// Another standard button opens the old slide door, closed at start.
 		[Fact]
 		public void TheStandardButtonTogglesTheRotateDoorAndItsLinkerFollows() {
 			Play("106");
@@ -56,6 +57,10 @@ namespace Zalriro.Tests {
 			Assert.Equal("standard-button-off", Sprite("Level/Standard Button/Sprite"));
 			Assert.Equal("door-rotate-small-pan-off", Sprite(RotatePan));
 			Assert.Equal(0f, Angle(RotatePan), 1);
+
+			Assert.Equal(8.5f, At("Level/Old Slide Door/ParentPan/Pan").x, 1);
+			Run("tap Level/Old Door Button/ClickableZone", "wait 1.2");
+			Assert.Equal(7.3f, At("Level/Old Slide Door/ParentPan/Pan").x, 1);
 		}
 
 		// Triggered while moving, a door turns back; an automatic door cycles alone; Reload closes them all.
@@ -110,7 +115,7 @@ namespace Zalriro.Tests {
 		}
 
 		// The rail's launcher blows pooled steam that pushes the stone; dragged up, its steam turns the rotor, which opens the
-		// rotate door, and closes it when the steam no longer reaches it.
+		// rotate door, and closes it when the steam no longer reaches it; the stone, pushed off the ledge, rests on the ground.
 		[Fact]
 		public void SteamFromTheRailLauncherPushesTheStoneAndTurnsTheRotor() {
 			Play("106");
@@ -130,10 +135,12 @@ namespace Zalriro.Tests {
 			Drag(-3.5f, -4.5f);
 			Assert.True(Until(() => Sprite(Rotor) == "steam-captor-off", 1.5f));
 			Assert.Equal("door-rotate-small-pan-off", Sprite(RotatePan));
+			Run("wait 3");
+			Assert.Equal(-5.3f, At("Level/Stone").y, 1);
 		}
 
 		// A standard button turns the launcher below the terrain on and off; its steam blows the hero, falling from the
-		// teleporter's target (x 1), off the end zone.
+		// teleporter's target (x 1), off the end zone to its death.
 		[Fact]
 		public void TheSteamButtonTurnsTheLauncherAndItsSteamPushesTheFallingHero() {
 			Play("102");
@@ -146,6 +153,7 @@ namespace Zalriro.Tests {
 			Run(SteamButton, "wait 0.1");
 			Assert.Equal("standard-button-off", Sprite("Level/Steam Button/Sprite"));
 			Assert.Equal("steam-launcher-off", Sprite("Level/Steam Launcher"));
+			Assert.True(Until(() => GLLevelStates.instance.CurrentState == LevelState.Lost, 4f));
 		}
 
 		[Fact]
@@ -178,19 +186,20 @@ namespace Zalriro.Tests {
 			Assert.True(Until(() => !GLHero.instance.gameObject.activeSelf, 1f));
 		}
 
-		// The larva counts once (HUD, score, save); the help box shows the motor (hidden before 106); the powerup box refills the bar.
+		// The 3 larvae (as config/worlds says) count once (HUD, score, save); the help box shows the motor (hidden before 106);
+		// the powerup box refills the bar.
 		[Fact]
 		public void CollectablesAreCollectedAndCounted() {
 			Play("102");
-			Assert.Equal("1", Find("HUD/UI Ingame/Top/Controls/Score/Total").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("3", Find("HUD/UI Ingame/Top/Controls/Score/Total").GetComponent<tk2dTextMesh>().text);
 			Assert.False(Anim("HUD/UI Ingame/Bottom/Motor").GetBool("Visible"));
 			Assert.True(Until(() => !Active("Level/Help Box"), 2f));
 			Assert.False(Active("Level/Larva"));
-			Assert.Equal(1, GLScores.instance.collectedLarvas);
-			Assert.Equal("1", Find("HUD/UI Ingame/Top/Controls/Score/Collected").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal(2, GLScores.instance.collectedLarvas);
+			Assert.Equal("2", Find("HUD/UI Ingame/Top/Controls/Score/Collected").GetComponent<tk2dTextMesh>().text);
 			Assert.True(Anim("HUD/UI Ingame/Bottom/Motor").GetBool("Visible"));
 			Assert.True(Until(() => GLLevelStates.instance.CurrentState == LevelState.Won, 6f));
-			Assert.Equal(1, GDDataManager.ModelGame.currentLevelData.highscoreLarvasCollected);
+			Assert.Equal(3, GDDataManager.ModelGame.currentLevelData.highscoreLarvasCollected);
 
 			Play("108");
 			GVDiggingBar bar = Find("HUD/UI Ingame/Top/Digging bar").GetComponent<GVDiggingBar>();

@@ -19,18 +19,21 @@ namespace Zalriro.Start {
 	//   the motor); Powerup Box (0, -1.5, refills the digging bar); Laser Button (0, -1.85) holds Teleporter on while the hero
 	//   is in it; Teleporter/Base/Collider (0, -2.05) sends the hero away and, 1 s later, to Teleporter/Target (1, -1.9), from
 	//   where it falls on Press Button/Plateform (1, -2.2): 1 s later Slide Door (6.3, -2.3) opens; the hero digs on down to the end.
+	//   Larva 2 (0, -0.75) and Larva 3 (0, -1.7) are met on the way too: 3 larvae a level, as config/worlds says.
 	// Beside the terrain (a touch there reaches them; `tap PATH` touches an object's place):
 	//   `tap Level/Standard Button/ClickableZone` (4.8, -0.8) opens or closes Rotate Door (6.3, -0.8).
 	//   Level/Rail (x 4.8, y -5..-3): its handle, Level/Rail/Steam Launcher (4.8, -4.5), slides between y -4.5 and -3.5
 	//     (`touch down 4.8 -4.5`, `touch move 4.8 -3.5`, `touch up`). It blows pooled steam to the right: at y -4.5 the steam
 	//     pushes Stone (6, -4.45, on Ledge); at y -3.5 it reaches Steam Rotor/Contact Zone (7.5, -3.5): the rotor opens Rotate
-	//     Door, and closes it half a second after the steam stops reaching it.
+	//     Door, and closes it half a second after the steam stops reaching it. Stone, pushed off Ledge against Automatic Door,
+	//     falls on Level/Ground; pushed on, it stops at Level/Wall.
 	//   `tap Level/Steam Button/ClickableZone` (-7, -3.3) turns Steam Launcher (-1.2, -3.8, off at start) on or off: its steam
 	//     blows right below the terrain (below the hero's sensor until it falls) and carries the hero, falling from x 1, off
-	//     the end zone (it lands far right, or on Object Deactivator).
+	//     the end zone: it dies on Ledge (a GLObstacle, also when it runs down into it) or in a hard fall (Lose).
 	//   Automatic Door (8.5, -4) opens and closes by itself; Propeller (8.5, -0.8) turns; Collider Deactivator (8.5, -1.8)
 	//   drops its collider; Object Deactivator (4.8, -5.3) hides a layer-15 body that falls on it.
-	//   The older doors stand alone: Old Rotate Door (4.8, -2.3) cycles by itself, Old Slide Door (8.5, -2.8) opens at start.
+	//   The older doors: Old Rotate Door (4.8, -2.3) cycles by itself; `tap Level/Old Door Button/ClickableZone` (-7, -2.3) opens
+	//   or closes Old Slide Door (8.5, -2.8, closed at start).
 	// The steam particle prefab is the resource "Pools/Particles/Steam" (ParticleEmitter2D's pool "Particles").
 	internal static class LevelObjects {
 
@@ -88,7 +91,7 @@ namespace Zalriro.Start {
 			Box(stone, 0.4f, 0.4f, false);
 			stone.AddComponent<Rigidbody2D>();
 			stone.AddComponent<GLStone>();
-			Box(Place(level, "Ledge", 6.5f, -4.75f), 2f, 0.2f, false);
+			Box(Place(level, "Ledge", 6.5f, -4.75f), 2f, 0.2f, false).gameObject.AddComponent<GLObstacle>();
 
 			GameObject warning = Place(level, "Warning", 1.8f, -0.3f);
 			Place(warning, "Warning Cloud", 0f, 0f).AddComponent<tk2dSpriteAnimator>();
@@ -99,9 +102,15 @@ namespace Zalriro.Start {
 
 			RotateDoor oldRotate = OldDoor<RotateDoor>(level, "Old Rotate Door", 4.8f, -2.3f, "Pan", GeneralDoor.initStateEnum.AUTOMATIC);
 			oldRotate.openAngle = -90f;
-			OldDoor<SlideDoor>(level, "Old Slide Door", 8.5f, -2.8f, "ParentPan/Pan", GeneralDoor.initStateEnum.OPEN).panOffset = -1.2f;
+			SlideDoor oldSlide = OldDoor<SlideDoor>(level, "Old Slide Door", 8.5f, -2.8f, "ParentPan/Pan", GeneralDoor.initStateEnum.CLOSE);
+			oldSlide.panOffset = -1.2f;
+			Button<StandardButton>(level, "Old Door Button", -7f, -2.3f, oldSlide.gameObject, null);
+			Place(level, "Old Door Button/Sprite", 0f, 0f, "");
+			Box(Place(level, "Old Door Button/ClickableZone", 0f, 0f), 0.8f, 0.8f, true).gameObject.AddComponent<Clickable>();
 
 			Collectable<GLLarva>(level, "Larva", -1f);
+			Collectable<GLLarva>(level, "Larva 2", -0.75f);
+			Collectable<GLLarva>(level, "Larva 3", -1.7f);
 			Collectable<GLHelpBox>(level, "Help Box", -1.25f).message = GLConstants.HELP_MOTOR;
 			Collectable<GLPowerupBox>(level, "Powerup Box", -1.5f).bonusToConsume = 4;
 		}

@@ -30,8 +30,9 @@ namespace Zalriro.Start {
 	//   Level/Spawn (tag Spawn) at (0, -0.35): the hero ("Player", layer 15; Particle2D pushes only that name) starts there and
 	//     runs down at 0.8/s; leaving the terrain it falls. Level/End (layer 19) x -1.2..1.2, y -4.4..-4.0: falling in wins.
 	//   Level/Obstacle (GLObstacle) x 2.05..2.55, y -2.15..-1.65: steering right (`axis Horizontal 1`) hits it at ~3 s.
-	//   Level/Ground: solid floor x -8..8, y -6..-5.5: steering left the hero leaves the terrain at (-3.6, -2.7) and dies there
-	//     (a hard fall, ~7 s). 101 only: Level/Tutorial activator (x -1.5..1.5, y -1.2..-1.0) shows HUD/UI Ingame/Tutorial control.
+	//   Level/Ground: solid floor x -10..10, y -6..-5.5, Level/Wall at its right end (y -5.5..-4.5): steering left the hero
+	//     leaves the terrain at (-3.6, -2.7) and dies there (a hard fall, ~7 s). 101 only: Level/Tutorial activator
+	//     (x -1.5..1.5, y -1.2..-1.0) shows HUD/UI Ingame/Tutorial control.
 	//   LevelObjects.Create(level) adds its objects under "Level" (inactive while built; activated with it). Clickable objects
 	//     belong outside the terrain rect (its box is created at Start, so a touch inside it hits the terrain).
 	//   The held steering controls: HUD/UI Ingame/Bottom/Controls/Left at (-3, 6), .../Right at (3, 6): `touch down -3 6`,
@@ -78,7 +79,8 @@ namespace Zalriro.Start {
 			Place(level, "Spawn", 0f, -0.35f).tag = "Spawn";
 			Zone(level, "End", 0f, -4.2f, 2.4f, 0.4f, true).layer = 19;
 			Zone(level, "Obstacle", 2.3f, -1.9f, 0.5f, 0.5f, false).AddComponent<GLObstacle>();
-			Zone(level, "Ground", 0f, -5.75f, 16f, 0.5f, false);
+			Zone(level, "Ground", 0f, -5.75f, 20f, 0.5f, false);
+			Zone(level, "Wall", 10f, -5f, 0.2f, 1f, false);
 			GameObject hero = Hero();
 			GameObject hud = Hud(levelId == "101");
 			if (levelId == "101")
