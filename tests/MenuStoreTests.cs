@@ -8,6 +8,7 @@ using Xunit;
 using Zalriro.GameData;
 using Zalriro.GameData.Models;
 using Zalriro.GameLogic;
+using Zalriro.GameLogic.States;
 using Zalriro.GameView.Menu;
 
 namespace Zalriro.Tests {
@@ -153,6 +154,10 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void GooglePlaySignsInOnMainAndTheSyncPopupSavesAndLoadsTheGame() {
 			StartMenu();
+			int errors = 0;
+			UnityEngine.Object.FindObjectOfType<GLMenuEventsHandler>().ICloudErrorHappened += (s, e) => errors++;
+			Sync("ConfirmGPS/Load", "Confirm/Confirm"); // nothing saved in iCloud yet: one error
+			Assert.Equal(1, errors);
 			Sync("ConfirmGPS/Save"); // not signed in: iCloud
 			Assert.True(File.Exists(Path.Combine(dataPath, "icloud-kvs.dat")) && !Visible("Loading"));
 			Run("tap " + MAIN + "Top Panel/Google play", "tap " + MAIN + "Top Panel/Google play/Achievements", "tap " + MAIN + "Top Panel/Google play/Leaderboard");

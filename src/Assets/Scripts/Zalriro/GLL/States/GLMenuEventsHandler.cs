@@ -190,15 +190,6 @@ namespace Zalriro.GameLogic.States
 			GLAdvertisements.instance.RewardedVideoStateChanged +=
 				OnRewardedVideoStateChanged;
 			
-			//<-----GLICloud----->
-			GLICloud.Instance.ErrorHappened += 
-				(object s, EventArgs e) =>{
-					if(ICloudErrorHappened != null)
-					{
-						ICloudErrorHappened(s, e);
-					}
-				}; 
-			
 			//<-----GLNetwork----->
 			GLNetwork.instance.ConfigReceived += 
 				OnConfigReceived;
