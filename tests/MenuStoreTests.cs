@@ -229,6 +229,7 @@ namespace Zalriro.Tests {
 		public void ALanguageChangeSchedulesTheLocalNotifications() {
 			StartMenu();
 			Assert.True(Logged("LocalNotification #1 in 172800 s: Zalriro - Your ant misses you!"));
+			Assert.True(Logged("ZalriroServer: push token local-push-token"));
 			Run("tap " + MAIN + "Top Panel/Settings/Language/Button", "tap Menu/Popups/Languages/Flags/German", "wait 1");
 			Assert.True(Logged("LocalNotification #2 in 432000 s: Zalriro - Komm zurück und grab!"));
 		}

@@ -68,6 +68,7 @@ namespace Zalriro.GameLogic
 		{
            
 			OneSignal.Init ("YOUR_ONESIGNAL_APP_ID", "YOUR_GOOGLE_PROJECT_NUMBER", HandleNotification);
+			OneSignal.GetIdsAvailable ((playerID, pushToken) => Token = pushToken);
 		}
 
 		public void ScheduleLocalNotification ()
