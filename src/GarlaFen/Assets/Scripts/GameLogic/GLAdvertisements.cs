@@ -111,6 +111,7 @@ namespace Zalriro.GameLogic
             GLStore.InGameInstance.OnMarketItemPurchased -= OnItemPurchased;
             GLGlobalStates.instance.LevelEntered -= OnLevelEntered;
             GLNetwork.instance.ConfigReceived -= OnConfigReceived;
+            if (GLLevelStates.instance != null) GLLevelStates.instance.OnLevelStateChanged -= OnLevelStateChanged;
         }
 
         internal override void VStart()
@@ -145,7 +146,11 @@ namespace Zalriro.GameLogic
         private void InitializeService()
         {
             if (Advertisement.isInitialized) return;
+#if UNITY_IOS
+            Advertisement.Initialize(IOS_ID, false);
+#else
             Advertisement.Initialize(ANDROID_ID, false);
+#endif
         }
         /// <summary>
         /// Shows an Ad has a callback for finish
@@ -259,7 +264,7 @@ namespace Zalriro.GameLogic
         {
             try
             {
-                if (PlayerPrefs.GetString(KEY_DAILY_REWARD) != null)
+                if (PlayerPrefs.HasKey(KEY_DAILY_REWARD))
                 {
                     string value = PlayerPrefs.GetString(KEY_DAILY_REWARD);
                     string value2 = Encrypter.Decrypt(value);
@@ -271,7 +276,7 @@ namespace Zalriro.GameLogic
                         RecordAmount(val);
                     } else
                     {
-                        RecordAmount(0);
+                        RecordAmount(1);
                     }
                 }
                 else
