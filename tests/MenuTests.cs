@@ -53,11 +53,14 @@ namespace Zalriro.Tests {
 			StartMenu();
 			Run("tap Menu/Views/Main/Top Panel/Settings/Button", "tap Menu/Views/Main/Top Panel/Settings/Language/Button", "wait 1");
 			Assert.True(Visible("Languages"));
+			tk2dTextMesh wig = At("Menu/Views/Inventory/Slider/Head items/Wig/Label").GetComponent<tk2dTextMesh>();
+			Run("tap Menu/Popups/Languages/Flags/German", "wait 1");
 			Run("tap Menu/Popups/Languages/Flags/French", "wait 1");
 			Assert.Equal("Jouer", TextAt("Menu/Views/Main/Play/Label"));
 			Assert.Equal("Son activé", TextAt("Menu/Popups/Settings/Sound/Label"));
 			Assert.Equal("flag-french", At("Menu/Views/Main/Top Panel/Settings/Language/Button/Flag/Selected flag").GetComponent<tk2dSprite>().CurrentSprite.name);
 			Assert.Equal("flag-white-outline", At("Menu/Popups/Languages/Flags/French/Flag bg").GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("Perücke", wig.text); // its item went when German rebuilt the slider: French leaves it alone
 			Host.Reset(dataPath);
 			StartMenu();
 			Assert.Equal("french", Localize.instance.CurrentLanguage);

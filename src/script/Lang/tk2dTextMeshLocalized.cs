@@ -42,9 +42,19 @@ public class tk2dTextMeshLocalized : GameBehaviour
 		m_textMesh = GetComponent<tk2dTextMesh>();
 
 		if (m_textMesh != null && Localize.instance != null) {
-			Localize.instance.OnLanguageChanged += (string language) => Refresh();
+			Localize.instance.OnLanguageChanged += OnLanguageChanged;
 		} else {
 			Debug.LogWarning(GetType() + ": tk2dTextMesh was not found on " + gameObject.name + " or Localize instance was null.");
+		}
+	}
+
+	private void OnLanguageChanged(string language) {
+		Refresh();
+	}
+
+	private void OnDestroy() {
+		if (Localize.instance != null) {
+			Localize.instance.OnLanguageChanged -= OnLanguageChanged;
 		}
 	}
 
