@@ -70,11 +70,11 @@ namespace Lib.Localization {
 
 		public bool ChangeLanguage(String language) {
 
-			language = language.ToLower();
-
 			if (language == null) {
 				throw new ArgumentNullException();
 			}
+
+			language = language.ToLower();
 
 			if (language == CurrentLanguage) {
 				GameManager.instance.LogInfo("Language " + language + " already selected.", this);
@@ -115,7 +115,7 @@ namespace Lib.Localization {
 			if (Texts.TryGetValue(key, out value)) {
 
 				foreach (var variable in m_variables) {
-					value = Regex.Replace(value, VAR_PREFIX + variable.Key, variable.Value);
+					value = value.Replace(VAR_PREFIX + variable.Key, variable.Value);
 				}
 
 				return value;
@@ -154,9 +154,9 @@ namespace Lib.Localization {
 
 				if (textAsset != null && ignoreHeaderOfCombinedFiles) {
 
-					var dataLines = textAsset.text.Split(CARRIAGE_RETURN).Skip(0).ToArray();
+					var dataLines = textAsset.text.Split(CARRIAGE_RETURN).Skip(1).ToArray();
 
-					data += String.Join(CARRIAGE_RETURN.ToString(), dataLines);
+					data += CARRIAGE_RETURN + String.Join(CARRIAGE_RETURN.ToString(), dataLines);
 				}
 				else if (textAsset != null) {
 					data += textAsset.text;
