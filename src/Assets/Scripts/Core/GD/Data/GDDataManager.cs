@@ -189,7 +189,7 @@ namespace Zalriro.GameData
                 }
                 else
                 {
-                    OnRemoteDataLoaded();
+                    OnRemoteDataErrorOccured();
                     Debug.Log("GPS Error : " + status);
                 }
             });
@@ -226,7 +226,7 @@ namespace Zalriro.GameData
                 }
                 else
                 {
-                    OnRemoteDataLoaded();
+                    OnRemoteDataErrorOccured();
                 }
             });
         }
@@ -239,7 +239,7 @@ namespace Zalriro.GameData
 
             try
             {
-                System.IO.StreamReader sr = new System.IO.StreamReader(path, Encoding.UTF8, true);
+                using System.IO.StreamReader sr = new System.IO.StreamReader(path, Encoding.UTF8, true);
                 loadedData = Encrypter.Decrypt(sr.ReadToEnd());
                 sr.Close();
             }
@@ -386,7 +386,7 @@ namespace Zalriro.GameData
                 levels = mAllLevels.Where(q => q.levelId.IndexOf("X") == -1).ToArray();
 
             // find target level
-            levels.OrderBy(q => q.levelId);
+            levels = levels.OrderBy(q => q.levelId).ToArray();
             int index = Array.IndexOf(levels, mLevel);
 
             if (index != -1)
@@ -416,6 +416,7 @@ namespace Zalriro.GameData
 
         void SearchLastLevelSucceed()
         {
+            ModelGame.lastLevelSucceed = null;
             for (int i = 0; i < ModelGame.worlds.Length; i++)
             {
                 World world = ModelGame.worlds[i];
