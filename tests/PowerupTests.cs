@@ -279,7 +279,7 @@ namespace Zalriro.Tests {
 			Assert.Equal(new[] { "Ana", "Mia", "Player" }, new[] { 1, 2, 3 }.Select(i => Text(thumbs + i + "/TextName")));
 			Assert.Equal("3.", Text(thumbs + "3/TextRanking"));
 			Assert.True(Active(thumbs + "3/Picture BG") && !Active(thumbs + "1/Picture BG"));
-			Assert.Equal(new[] { "Mia", "Player", "Leo" }, new[] { 4, 5, 6 }.Select(i => Text(thumbs.Replace("Top", "Me") + i + "/TextName")));
+			Assert.Equal(new[] { "Leo", "Tom", "" }, new[] { 4, 5, 6 }.Select(i => Text(thumbs.Replace("Top", "Me") + i + "/TextName"))); // none of the top again
 			Run("tap Panels/Win/Panel/Facebook Panel/Connected/Controls/Me Ranking Control");
 			Assert.True(Anim("Panels/Win/Panel").GetBool("Me"));
 			Run("tap Panels/Win/Panel/Facebook Panel/Connected/Controls/Top Ranking Control");

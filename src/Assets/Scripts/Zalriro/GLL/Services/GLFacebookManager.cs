@@ -228,7 +228,7 @@ namespace Zalriro.GameLogic
 					List<GLFacebookProfile> shown = ranking.Take(SHOWN_RANKS).ToList();
 					if (ranking.Count > SHOWN_RANKS)
 					{
-						int first = Mathf.Clamp(mine - 1, 0, ranking.Count - SHOWN_RANKS);
+						int first = Mathf.Max(SHOWN_RANKS, Mathf.Min(mine - 1, ranking.Count - SHOWN_RANKS));
 						shown.AddRange(ranking.Skip(first).Take(SHOWN_RANKS));
 					}
 
