@@ -129,11 +129,12 @@ namespace Zalriro.Tests {
 			brick.AddComponent<Border>();
 			Host.RegisterResource("Terrain/Brick", brick);
 			brick.SetActive(true);
-			// 6 rows of 18 cells, full (100) but for a 3x3-point hole at x 8..10, y 2..4.
+			// 6 rows of 18 cells (more than the default height, 0), full (100) but for a 3x3-point hole at x 8..10, y 2..4
+			// and the right edge's points x 18, y 2..4.
 			var data = new StringBuilder("6;18\n");
 			for (int x = 0; x <= 18; x++)
 				for (int y = 0; y <= 6; y++)
-					data.Append(x + "," + y + "," + (x >= 8 && x <= 10 && y >= 2 && y <= 4 ? 0 : 100) + "\n");
+					data.Append(x + "," + y + "," + ((x >= 8 && x <= 10 || x == 18) && y >= 2 && y <= 4 ? 0 : 100) + "\n");
 			GameObject root = Root();
 			Terrain2D terrain = Child<Terrain2D>(root, "Terrain");
 			terrain.brick = brick;
@@ -149,6 +150,11 @@ namespace Zalriro.Tests {
 			Border border = cells.GetComponentsInChildren<Border>().First(b => b.cellX == 7 && b.cellY == 3);
 			terrain.ShipDig(border.gameObject, new Vector3(2.8f, 1.2f, 0f));
 			Assert.True(terrain.IsDiggedAt(2.8f, 1.2f));
+
+			Assert.Equal(2.4f, terrain.GetComponent<BoxCollider2D>().size.y, 3);
+			border = cells.GetComponentsInChildren<Border>().First(b => b.cellX == 17 && b.cellY == 3);
+			terrain.ShipDig(border.gameObject, new Vector3(6.8f, 1.2f, 0f));
+			Assert.False(terrain.IsDiggedAt(6.4f, 1.2f));
 		}
 
 		[Fact]

@@ -72,8 +72,8 @@ namespace Lib.InGame.Terrain2D
         {
             Initialize();
             CreateContainers();
-            CreateTerrainCollider();
             PopulateDataArray();
+            CreateTerrainCollider();
             BuildEntireTerrain();
         }
 		
@@ -1106,7 +1106,7 @@ namespace Lib.InGame.Terrain2D
 				int x	= borderC.cellX;
 				int y	= borderC.cellY;
 		
-				if (x > 0 && x < width && y > 1 && y < height - 1)
+				if (x > 0 && x < width - 1 && y > 1 && y < height - 1)
 				{
 					AlterCell(cells[borderC.cellX, borderC.cellY], digPos);
 				}
