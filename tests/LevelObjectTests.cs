@@ -112,6 +112,11 @@ namespace Zalriro.Tests {
 			Assert.Equal("press-button-base-on", Sprite("Level/Press Button"));
 			Assert.Equal("door-slide-small-pan-on", Sprite("Level/Slide Door/Pan"));
 			Assert.True(At("Level/Slide Door/Pan").x < 6.2f);
+
+			// Back above it, the sensor (a child of the hero) alone in the teleporter: it goes again.
+			GLHero.instance.transform.position = new Vector3(0f, -1.6f, 0f);
+			Run("wait 0.05");
+			Assert.True(GLHero.instance.Teleporting);
 		}
 
 		// The rail's launcher blows pooled steam that pushes the stone; dragged up, its steam turns the rotor, which opens the

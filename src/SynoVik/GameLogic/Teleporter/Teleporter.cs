@@ -138,7 +138,6 @@ namespace Zalriro.GameLogic.Interactive {
 
 		private void Teleport(GameObject obj) {
 			bool isPlayer = false;
-			elemInTeleportation.Add(obj);
 			var hero = obj.FirstOfType<GLHero>();
 			
 			if (hero != null) {
@@ -146,6 +145,7 @@ namespace Zalriro.GameLogic.Interactive {
 				isPlayer = true;
 				obj = hero.gameObject;
 			}
+			elemInTeleportation.Add(obj);
 			
 			var savedVelocity = obj.GetComponent<Rigidbody2D>().velocity;
 			PausableBehaviour pausableObj = obj.GetComponent<PausableBehaviour> ();
