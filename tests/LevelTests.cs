@@ -296,6 +296,19 @@ namespace Zalriro.Tests {
 			Assert.Equal(warned, Anim(Ui + "FX").GetBool("Warning"));
 		}
 
+		// A gaster item covers the hero's gaster, which shows again when the empty item is equipped.
+		[Fact]
+		public void TheHeroWearsAGasterItemOverItsGaster() {
+			Open("102");
+			tk2dSprite gaster = Host.Find("Player/Ant/Gaster").GetComponent<tk2dSprite>();
+			string bare = gaster.CurrentSprite.name;
+			Soomla.Store.StoreInventory.GiveItem("customItem.gaster.panda", 1);
+			Assert.True(GLStore.MenuInstance.EquipItem("customItem.gaster.panda"));
+			Assert.Equal("empty-ig", gaster.CurrentSprite.name);
+			Assert.True(GLStore.MenuInstance.EquipItem("customItem.gaster.empty"));
+			Assert.Equal(bare, gaster.CurrentSprite.name);
+		}
+
 		[Fact]
 		public void AReloadRestoresTheStartState() {
 			Open("108");

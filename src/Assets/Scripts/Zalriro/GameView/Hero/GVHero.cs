@@ -19,6 +19,7 @@ namespace Zalriro.GameView.Hero
 		public tk2dSprite _skinMesosoma;
 		public tk2dSprite _skinGaster;
 		public tk2dSprite _gaster;
+		private int _gasterSpriteId;
 		
         public Animator _animator;
         private AudioSource[] _audio;
@@ -55,6 +56,7 @@ namespace Zalriro.GameView.Hero
 				}
 			};
 			
+			_gasterSpriteId = _gaster.spriteId;
 			ResetState();
         }
 
@@ -84,6 +86,8 @@ namespace Zalriro.GameView.Hero
 				case "Gaster items":
 					if (!noItem)
 						_gaster.SetSprite("empty-ig");
+					else
+						_gaster.spriteId = _gasterSpriteId;
 					
 					if (!_skinGaster.SetSprite(spriteName))
 						GameManager.instance.LogWarning("PlayerCustomItems: Custom item IG sprite not found in collection: "+spriteName+".", this);
