@@ -64,6 +64,12 @@ namespace Zalriro.Tests {
 			Assert.Equal("3", Text(Board + "Shield/Cooldown"));
 			Assert.True(Until(() => !Hero.IsPowerupActive(1), 3.5f));
 			Assert.True(Active(Board + "Shield/Icon") && !Active(Board + "Shield/Greymask"));
+
+			int ended = 0;
+			Hero.OnPowerupEnded += i => ended++;
+			Run("tap " + Board + "Shield", "wait 0.5", Reload, "wait 0.5");
+			Assert.False(Hero.IsPowerupActive(1));
+			Assert.Equal(1, ended);
 		}
 
 		// The shield stops the hero, makes obstacles harmless and finger digging free, shows its halo, and ends after its time.

@@ -73,6 +73,7 @@ public abstract class Powerup : PausableBehaviour {
 
 	public virtual void VStop () {
 		active = false;
+		StopAllCoroutines();
 		VEnd();
 	}
 
