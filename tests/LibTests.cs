@@ -40,11 +40,13 @@ namespace Zalriro.Tests {
 			GameObject root = Root();
 			PausableBehaviour hero = Child<PausableBehaviour>(root, "Hero");
 			Rigidbody2D body = hero.gameObject.AddComponent<Rigidbody2D>();
+			ParticleSystem dust = hero.gameObject.AddComponent<ParticleSystem>();
 			PausableBehaviour camera = Child<PausableBehaviour>(root, "Camera");
 			camera.pauseLayer = PauseLayers.GetLayerIndex("Camera");
 			GameManager manager = Start(root);
 			PausableBehaviour late = new GameObject("Late").AddComponent<PausableBehaviour>();
 			body.velocity = new Vector2(2f, 0f);
+			dust.Stop();
 
 			manager.PauseLayer(PauseLayers.GetLayerIndex("Ingame"));
 			Assert.True(hero.m_paused && body.isKinematic);
@@ -54,6 +56,7 @@ namespace Zalriro.Tests {
 			manager.VResumeLayer(PauseLayers.GetLayerIndex("Ingame"));
 			Assert.False(hero.m_paused || body.isKinematic);
 			Assert.Equal(2f, body.velocity.x);
+			Assert.False(dust.isPlaying);
 			Assert.True(camera.m_paused);
 		}
 

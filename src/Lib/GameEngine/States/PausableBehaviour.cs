@@ -87,7 +87,8 @@ namespace Lib.GameEngine.States {
 			
 			if(pauseParticleSystems) {
 				for(int i = 0; i < particleSystems.Length; i++) {
-					particleSystems[i].Pause();
+					if(particleSystems[i].isPlaying)
+						particleSystems[i].Pause();
 				}
 			}
 			
@@ -137,7 +138,8 @@ namespace Lib.GameEngine.States {
 
 			if(pauseParticleSystems) {
 				for(int i = 0; i < particleSystems.Length; i++) {
-					particleSystems[i].Play();
+					if(particleSystems[i].isPaused)
+						particleSystems[i].Play();
 				}
 			}
 			
