@@ -359,6 +359,7 @@ namespace UnityEngine {
 					case "touch" when w[1] == "down": Input.TouchDown(Num(w[2]), Num(w[3]), Finger(w, 4)); break;
 					case "touch" when w[1] == "move": Input.TouchMove(Num(w[2]), Num(w[3]), Finger(w, 4)); break;
 					case "touch" when w[1] == "up": Input.TouchUp(Finger(w, 2)); break;
+					case "touch" when w[1] == "cancel": Input.TouchUp(Finger(w, 2), TouchPhase.Canceled); break;
 					case "key": Input.Key(Enum.Parse<KeyCode>(w[1], true)); break;
 					case "axis": Input.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Num(w[^1])); break;
 					case "accel": Input.acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); break;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (engine core): Input, set only through Host.Execute (touch, key, axis, accel). A touch per finger id; the mouse mirrors finger 0.
+// Stand-in for UnityEngine (engine core): Input, set only through Host.Execute (touch, key, axis, accel). A touch per finger id (ended, or cancelled by the system); the mouse mirrors finger 0.
 using System;
 using System.Collections.Generic;
 
@@ -89,12 +89,12 @@ namespace UnityEngine {
 				if (finger == 0) mouse = new Vector3(x, y, 0f);
 			});
 		}
-		internal static void TouchUp(int finger = 0) {
+		internal static void TouchUp(int finger = 0, TouchPhase phase = TouchPhase.Ended) {
 			events.Enqueue(() => {
 				int i = Finger(finger);
 				if (i < 0) return;
 				Touch t = fingers[i];
-				t.phase = TouchPhase.Ended;
+				t.phase = phase;
 				fingers[i] = t;
 				if (finger != 0) return;
 				mouseHeld = false;
