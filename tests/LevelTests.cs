@@ -110,6 +110,8 @@ namespace Zalriro.Tests {
 			Run("touch down -3.19 -2.0", "touch move 3.19 -2.0", "touch up", "wait 0.1");
 			Assert.True(Dug(2f, -2f));
 			Assert.InRange(bar.Level, 0.5f, 0.9f);
+			Run("touch down 2 -2", "touch cancel", "wait 0.1");
+			Assert.False(Dug(-1f, -1f));
 			foreach (string y in new[] { "-2.39", "-1.6", "-1.2" })
 				Run("touch down -3.19 " + y, "touch move 3.19 " + y, "touch up", "wait 0.05");
 			Assert.Equal(0f, bar.Level);

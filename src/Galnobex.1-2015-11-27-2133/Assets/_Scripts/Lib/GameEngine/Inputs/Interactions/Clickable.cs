@@ -49,6 +49,7 @@ namespace Lib.GameEngine.Inputs.Interactions
 						}
 						break;
 					}
+					case TouchPhase.Canceled :
 					case TouchPhase.Ended :
 					{
 						if(this.Touches.Remove(touch.fingerId) 
