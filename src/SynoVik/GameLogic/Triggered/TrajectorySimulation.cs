@@ -22,7 +22,8 @@ public class TrajectorySimulation : MonoBehaviour {
 		Vector3[] segments = new Vector3[segmentCount];
 		segments[0] = position.position;
 		var velocity = GetComponent<Rigidbody2D>().velocity;
-		velocity = new Vector2(2, 3); 
+		if (velocity == Vector2.zero)
+			velocity = new Vector2(2, 3); 
 		_hitObject = null;
 		var lastCentoid = Vector2.zero;
 		for(int i=1; i < segmentCount; i++) {
