@@ -69,6 +69,9 @@ namespace Zalriro.GameLogic.Interactive.Button
         {
             base.VAwake();
 
+            if (m_triggerObject == null)
+                return;
+
             m_triggerObject.OnTriggerActivated += OnTriggerActivated;
             m_triggerObject.OnTriggerActivating += OnTriggerActivating;
             m_triggerObject.OnTriggerDesactivating += OnTriggerDesactivating;
@@ -131,7 +134,8 @@ namespace Zalriro.GameLogic.Interactive.Button
         /// </summary>
         protected void RotateIcon()
         {
-            m_rotatingIcon.transform.Rotate(0, 0, 
+            if (m_triggerObject != null)
+                m_rotatingIcon.transform.Rotate(0, 0, 
 				BUTTON_ICON_ROTATION * m_triggerObject.GetRotateIconSpeed() * Time.deltaTime * m_triggerObject.LinkerDirection);
         }
 
