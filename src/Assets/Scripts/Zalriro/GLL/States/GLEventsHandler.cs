@@ -150,7 +150,7 @@ namespace Zalriro.GameLogic.States
 
         public void SetPlayerControlType(bool accelerometer)
         {
-            GDCommands.ToggleAcceleroControl();
+            GDCommands.SetDirectionMode(accelerometer ? DirectionMode.Accelerometer : DirectionMode.Buttons);
         }
 
         public void ShowAdvertisement()
@@ -411,9 +411,9 @@ namespace Zalriro.GameLogic.States
             GDEvents.OnUseAcceleroChanged +=
                 delegate (bool useAccelero)
                 {
+                    GLHero.instance.UseAccelero = useAccelero;
                     if (OnUseAcceleroChanged != null)
                     {
-                        GLHero.instance.UseAccelero = useAccelero;
                         OnUseAcceleroChanged(useAccelero);
                     }
                 };
