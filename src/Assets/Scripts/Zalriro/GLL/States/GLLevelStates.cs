@@ -133,6 +133,7 @@ namespace Zalriro.GameLogic
             switch (CurrentState) 
             {
                 case LevelState.Initialized:
+                case LevelState.Advertisement:
                 case LevelState.Paused:
                 case LevelState.Won:
                 case LevelState.Lost:
