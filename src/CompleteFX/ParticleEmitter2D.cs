@@ -102,6 +102,10 @@ namespace Lib.InGame.FX
 			GLPool.instance.AddObjectInPool (KEY_POOL, particle.gameObject);
 			particle.ParticleDied -= OnParticleDied;
 			_particles.Remove (particle);
+
+			if (ParticleDied != null) {
+				ParticleDied (this, new ParticleEmittedEventArgs (particle));
+			}
 		}
 	}
 
