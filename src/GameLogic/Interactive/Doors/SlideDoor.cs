@@ -15,6 +15,7 @@ namespace Zalriro.InteractiveObject {
             base.VAwake();
             movingPan = transform.Find(NAME_MOVING_PAN).gameObject;
             tk2dSprite = movingPan.GetComponent<tk2dSprite>();
+            initX = movingPan.transform.localPosition.x;
         }
 
         protected override void CloseDoor(float speed) {
