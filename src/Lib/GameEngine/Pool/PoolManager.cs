@@ -27,8 +27,10 @@ namespace Lib.GameEngine.Pool {
 
             if (!pools.ContainsKey(poolName))
                 pools.Add(poolName, p);
-            else
+            else {
+                Destroy(go);
                 throw new ArgumentException("Pool with name {" + poolName + "} already exists !");
+            }
 	        
 	        Object[] prefabs = Resources.LoadAll (folderPath, typeof(Object));
 
