@@ -7,6 +7,7 @@ namespace Lib.GameEngine.States {
 
 		public bool m_debug = false;
 		public string debugLine;
+		private Texture2D debugBackground;
 		private const string GAME_NAME = "<b>ZALRIRO</b>";
 		private const string DEBUG_HEADER_I = "<color=green><b>ZALRIRO</b></color>: ";
 		private const string DEBUG_HEADER_W = "<color=orange><b>ZALRIRO</b></color>: ";
@@ -73,6 +74,8 @@ namespace Lib.GameEngine.States {
 				PausableBehaviour paused = gb as PausableBehaviour;
 				if(paused == null || (paused != null && !paused.m_paused))
 					gb.VUpdate();
+				if(i < gameBehaviours.Count && gameBehaviours[i] != gb)
+					i--;
 			}
         }
 
@@ -83,6 +86,8 @@ namespace Lib.GameEngine.States {
 				PausableBehaviour paused = gb as PausableBehaviour;
 				if(paused == null || (paused != null && !paused.m_paused))
 					gb.VFixedUpdate();
+				if(i < gameBehaviours.Count && gameBehaviours[i] != gb)
+					i--;
 			}
         }
 
@@ -93,6 +98,8 @@ namespace Lib.GameEngine.States {
 				PausableBehaviour paused = gb as PausableBehaviour;
 				if(paused == null || (paused != null && !paused.m_paused))
 					gb.VLateUpdate();
+				if(i < gameBehaviours.Count && gameBehaviours[i] != gb)
+					i--;
 			}
 		}
 		
@@ -254,7 +261,9 @@ namespace Lib.GameEngine.States {
         void OnGUI() {
             if (m_debug) {
                 GUI.color = new Color(0, 0, 0, 1f);
-                GUI.DrawTexture(new Rect(0, 0, 250, 0), new Texture2D(1, 1));
+                if (debugBackground == null)
+                    debugBackground = new Texture2D(1, 1);
+                GUI.DrawTexture(new Rect(0, 0, 250, 90), debugBackground);
 
                 GUI.color = new Color(255, 255, 255, 1f);
                 GUI.Label(new Rect(5, 5, 250, 25), "Game behaviours managed : " + gameBehaviours.Count);
