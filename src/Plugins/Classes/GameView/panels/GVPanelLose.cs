@@ -114,6 +114,7 @@ namespace Zalriro.GameView.HUD
 				m_textFirst.SetActive(false);
 				m_textAchiever.SetActive(true);
 				m_textAchiever.GetComponent<tk2dTextMeshLocalized>().Refresh();
+				panelLose_PictureMask.SetActive(true);
 
 				GLFacebookUtils.RequestProfilePicture(id.ToString(), delegate(FBResult result)
 				{

@@ -242,8 +242,8 @@ namespace Zalriro.GameView.HUD
 				{
 					try
 					{
-						thumb.SetName(friendsPlaying[serverRanking[i].id].firstName);
 						thumb.EnableBackground(false);
+						thumb.SetName(friendsPlaying[serverRanking[i].id].firstName);
 					}
 					catch (Exception)
 					{
@@ -252,6 +252,8 @@ namespace Zalriro.GameView.HUD
 					}	
 				}
 			}
+			for(int i = serverRanking.Count; i < m_thumbnails.Count; i++)
+				m_thumbnails[i].gameObject.SetActive(false);
 			
 			_animator.SetInteger("State", (int)State.Connected);
 		}
