@@ -119,6 +119,12 @@ namespace Zalriro.Tests {
 			Assert.Equal(0, Crystals);
 			Assert.Equal(2, AnimatorAt(PACK1).GetInteger("State"));
 			Assert.True(AnimatorAt(PACK1 + "/Level 103X").GetBool("Unlock"));
+			int shown = 0; // a second pack bought: a tap on 103X still opens its popup once
+			GVNavigationManager.GetPopup(Popup.LaunchLevel).VisibilityChanged += (s, e) => shown += e.Visible ? 1 : 0;
+			GLStore.MenuInstance.GiveCrystals(1200);
+			Run("tap Menu/Views/LevelSelection/Scroll/World 1/Levels bonus/Level 4 - 6/Buy", "wait 2", "tap " + PACK1 + "/Level 103X/Level button",
+				"tap Menu/Popups/LaunchLevel/Close", "wait 1");
+			Assert.Equal(1, shown);
 			Level won = GDDataManager.ModelGame.worlds[0].levels.First(l => l.levelId == "103X");
 			won.succeed = true;
 			GDDataManager.ModelGame.currentLevelData = won; // back from a won level 103X, as the level scene leaves it

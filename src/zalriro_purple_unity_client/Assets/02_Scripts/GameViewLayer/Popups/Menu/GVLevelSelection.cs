@@ -19,6 +19,7 @@ namespace Zalriro.GameView.Menu
         private tk2dUIScrollableArea _scrollArea;
 
 		private List<GVLevel> _freshlevelsList;
+		private HashSet<GVLevel> _preparedLevels;
         private GVLevel _freshLevel;
         private GVWorld[] _worlds;
         private GVLevel _nextLevelToDisplay;
@@ -40,6 +41,7 @@ namespace Zalriro.GameView.Menu
             base.VAwake();
 
             _freshlevelsList = new List<GVLevel>();
+            _preparedLevels = new HashSet<GVLevel>();
 
 			GVNavigationManager.Instance.ViewNodeEntered += delegate(object sender, StateChangedEventArgs e) {
 				int playHash = Animator.StringToHash("Play");
@@ -108,9 +110,14 @@ namespace Zalriro.GameView.Menu
 
 				Level[] formatedMLevels = mLevels.Where (q => q.levelId.IndexOf("X") == -1).ToArray ();
 
-				formatedMLevels.OrderBy (q => q.levelId);
+				formatedMLevels = formatedMLevels.OrderBy (q => q.levelId).ToArray ();
 
 				GVWorld vWorld = _worlds.SingleOrDefault (w => w._worldNumber == mWorld.number);
+
+				if (vWorld == null) {
+					Debug.LogWarning("World " + mWorld.number + " not present on the scene");
+					continue;
+				}
 
 				foreach (Level mLevel in mLevels) {
 					vWorld.TotalLarvas += mLevel.totalLarvas;
@@ -118,10 +125,6 @@ namespace Zalriro.GameView.Menu
 
 					totalLarvaCollected += mLevel.larvasCollected;
 					totalLarvaPossibleToCollect += mLevel.totalLarvas;
-				}
-
-				if (vWorld == null) {
-					Debug.LogWarning("World " + mWorld.number + " not present on the scene");
 				}
 
 				for (int j = 0; j < formatedMLevels.Length; j++) {
@@ -162,7 +165,7 @@ namespace Zalriro.GameView.Menu
             //Si le monde est fini on passe au monde suivant
             else if (indexMLevel == mLevels.Length - 1 && indexWorld < GDDataManager.ModelGame.worlds.Length - 1)
             {
-                nextLevelToPlay = _worlds[indexWorld + 1].Levels["201"];
+                nextLevelToPlay = _worlds[indexWorld + 1].Levels[_worlds[indexWorld + 1]._worldNumber + "01"];
             }
 
 			return nextLevelToPlay;
@@ -199,7 +202,8 @@ namespace Zalriro.GameView.Menu
         {
             if (vLevel != null)
             {
-				vLevel.LevelSelectedAction += delegate(object s, LevelSelectedActionEventArgs e) {
+				// Once a level: a bought bonus pack prepares its levels again.
+				if (_preparedLevels.Add(vLevel)) vLevel.LevelSelectedAction += delegate(object s, LevelSelectedActionEventArgs e) {
 
 					Lib.Localization.Localize.instance.SetVariable("level", vLevel.levelNumber.ToString());
 
@@ -238,7 +242,7 @@ namespace Zalriro.GameView.Menu
         {
             if (_freshlevelsList.Count > 0)
             {
-				_freshlevelsList.OrderBy(q => q.id);
+				_freshlevelsList = _freshlevelsList.OrderBy(q => q.id).ToList();
 
                 int max = _freshlevelsList.Count;
 
@@ -280,7 +284,7 @@ namespace Zalriro.GameView.Menu
             Level[] mLevels = mWorld.levels;
             Level[] formatedMLevels = mLevels.Where (q => q.levelId.IndexOf("X") == -1).ToArray ();
 
-            formatedMLevels.OrderBy (q => q.levelId);
+            formatedMLevels = formatedMLevels.OrderBy (q => q.levelId).ToArray ();
 
             for (int i = 0; i < formatedMLevels.Length; i++) {
 
