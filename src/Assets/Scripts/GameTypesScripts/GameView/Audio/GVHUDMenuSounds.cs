@@ -230,8 +230,6 @@ namespace Zalriro.GameView.Audio
         {
             bool flag = false;
 
-            if (this._audioSources[id].isPlaying) this.StopSound(id);
-
             try
             {
                 flag = this._audioSources[id].isPlaying;
