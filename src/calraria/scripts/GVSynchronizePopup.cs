@@ -42,7 +42,9 @@ namespace Zalriro.GameView.Menu
             confirmAction = null;
             popupSettings = (GVPopupSettings)GVNavigationManager.GetPopup(Popup.Settings);
             popupConfirm = (GVPopupConfirm)GVNavigationManager.GetPopup(Popup.Confirm);
+            popupConfirm.VisibilityChanged -= OnPopupConfirmVisibilityChanged;
             popupConfirm.VisibilityChanged += OnPopupConfirmVisibilityChanged;
+            popupSettings.VisibilityChanged -= OnSettingsVisibilityChanged;
             popupSettings.VisibilityChanged += OnSettingsVisibilityChanged;
 
             base.Show();
