@@ -629,6 +629,7 @@ namespace Zalriro.GameView.Menu
 				snap.ReadPixels(new Rect(0,0,Screen.width,Screen.height),0,0);
 				snap.Apply();
 				byte[] screenshot = snap.EncodeToPNG();
+				Destroy(snap);
 				
 				var wwwForm = new WWWForm();
 				wwwForm.AddBinaryData("image", screenshot, "zalriro.png");
