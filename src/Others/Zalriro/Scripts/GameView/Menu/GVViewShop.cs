@@ -254,7 +254,7 @@ namespace Zalriro.GameView.Menu
 			
 			foreach(char c in input)
 			{
-				if(char.IsLetter(c))
+				if(!changed && !char.IsNumber(c) && !char.IsWhiteSpace(c))
 				{
 					sb1.Append(c);
 				}
@@ -266,7 +266,7 @@ namespace Zalriro.GameView.Menu
 				}
 			}
 			
-			return string.Format("{0} {1}",sb1,sb2);
+			return string.Format("{0} {1}",sb1,sb2).Trim();
 		}
 		
 		// ACTIONS
