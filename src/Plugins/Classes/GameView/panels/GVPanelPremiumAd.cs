@@ -181,7 +181,7 @@ namespace Zalriro.GameView.HUD
 			bool foundNumber = false;
 			foreach (char c in input)
 			{
-				if (Char.IsLetter(c))
+				if (!foundNumber && !Char.IsNumber(c) && !Char.IsWhiteSpace(c))
 				{
 					sb1.Append(c);
 				}
@@ -192,7 +192,7 @@ namespace Zalriro.GameView.HUD
 				}
 
 			}
-			return String.Format("{0} {1}", sb1, sb2);
+			return String.Format("{0} {1}", sb1, sb2).Trim();
 		}
 		#endregion
 
