@@ -77,8 +77,8 @@ namespace Zalriro.GameLogic
             const int DAYS_48_ID = 1;
             int SEC_IN_DAY = (int) System.TimeSpan.FromDays (1).TotalSeconds;
             Color32 notificationColor = new Color32 (57, 187, 231, 255);
-            Android.LocalNotification.SendNotification (DAYS_120_ID, SEC_IN_DAY * 5, LOCAL_NOTIFICATION_TITLE, Localize.instance.ThatString (KEY_120), notificationColor, true, true, true, string.Empty);
-            Android.LocalNotification.SendNotification (DAYS_48_ID, SEC_IN_DAY * 2, LOCAL_NOTIFICATION_TITLE, Localize.instance.ThatString (KEY_48), notificationColor, true, true, true, string.Empty);
+            Android.LocalNotification.SendNotification (DAYS_120_ID, SEC_IN_DAY * 5, LOCAL_NOTIFICATION_TITLE, Localize.instance.GetString (KEY_120), notificationColor, true, true, true, string.Empty);
+            Android.LocalNotification.SendNotification (DAYS_48_ID, SEC_IN_DAY * 2, LOCAL_NOTIFICATION_TITLE, Localize.instance.GetString (KEY_48), notificationColor, true, true, true, string.Empty);
 		}
 
 		public void ClearLocalNotifications ()

@@ -60,7 +60,7 @@ public class tk2dTextMeshLocalized : GameBehaviour
 
 	public void Refresh() {
 
-		string text = Localize.instance.ThatString(m_localizedKey);
+		string text = Localize.instance.GetString(m_localizedKey);
 
 		m_textMesh.maxChars = text.Length;
 		m_textMesh.text = text;

@@ -5,7 +5,7 @@ namespace Lib.Localization {
 		event OnLanguageChangedHandler OnLanguageChanged;
 		String CurrentLanguage { get; }
 		bool ChangeLanguage(String language);
-		String ThatString(String key);
+		String GetString(String key);
 		void SetVariable(String variable, String value);
 	}
 }

@@ -15,7 +15,7 @@ namespace Lib.Localization {
 		private const int KEY_COLUMN = 0;
 		private const char DELIMITER = ';'; 
 		private const char VAR_PREFIX = '#';
-		private const char CARRIAGE_RETURN = '\n';
+		private const char NEW_LINE = '\n';
 		private const string LANG_FOLDER = "Lang";
 		private const string COMMENT_START = "//";
 
@@ -108,7 +108,7 @@ namespace Lib.Localization {
 			}
 		}
 
-		public String ThatString(String key){
+		public String GetString(String key){
 
 			String value;
 
@@ -154,9 +154,9 @@ namespace Lib.Localization {
 
 				if (textAsset != null && ignoreHeaderOfCombinedFiles) {
 
-					var dataLines = textAsset.text.Split(CARRIAGE_RETURN).Skip(1).ToArray();
+					var dataLines = textAsset.text.Split(NEW_LINE).Skip(1).ToArray();
 
-					data += CARRIAGE_RETURN + String.Join(CARRIAGE_RETURN.ToString(), dataLines);
+					data += NEW_LINE + String.Join(NEW_LINE.ToString(), dataLines);
 				}
 				else if (textAsset != null) {
 					data += textAsset.text;
@@ -199,7 +199,7 @@ namespace Lib.Localization {
 		}
 
 		private String FormatValue(String value) {
-			return value.Replace("\\n", CARRIAGE_RETURN.ToString());
+			return value.Replace("\\n", NEW_LINE.ToString());
 		}
 	}
 }

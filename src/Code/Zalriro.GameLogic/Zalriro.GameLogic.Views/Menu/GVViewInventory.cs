@@ -280,7 +280,7 @@ namespace Zalriro.GameView.Menu
 				}
 				
 				GameObject go = Instantiate(customItemUIPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-				go.name = Localize.instance.ThatString(modelItem.m_id + ".name");
+				go.name = Localize.instance.GetString(modelItem.m_id + ".name");
 				GameManager.instance.RegisterBehaviour(go, true, true, true);
 				
 				GVCustomItem item = go.GetComponent<GVCustomItem>();
