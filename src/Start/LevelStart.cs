@@ -144,7 +144,7 @@ namespace Zalriro.Start {
 		// The hero, its sensors, its start base and its powerups.
 		static GameObject Hero() {
 			GameObject go = Root("Player");
-			go.layer = 15;
+			go.layer = (int)ObjectLayer.LAYER_PLAYER;
 			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.5f);
 			go.AddComponent<GLHero>();

@@ -122,7 +122,7 @@ namespace Lib.InGame.FX
 		{
 			Rigidbody2D rigidbody = collider.GetComponent<Rigidbody2D> ();
 			if (rigidbody != null) {
-				if (rigidbody.gameObject.layer == 15 && rigidbody.gameObject.name != "Player") {
+				if (rigidbody.gameObject.layer == (int)Zalriro.ObjectLayer.LAYER_PLAYER && rigidbody.gameObject.name != "Player") {
 					return;
 				}
 
