@@ -18,8 +18,7 @@ namespace Lib.GameEngine.Inputs
 			RaycastHit hitInfo;
 			if(Physics.Raycast(ray, out hitInfo, Camera.main.farClipPlane))
 			{
-				tk2dUIItem item = hitInfo.collider.GetComponent<tk2dUIItem>();
-				return item;
+				return hitInfo.collider.GetComponent<tk2dUIItem>();
 			}
 			
 			return null;

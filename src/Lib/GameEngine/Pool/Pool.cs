@@ -46,7 +46,7 @@ namespace Lib.GameEngine.Pool {
 					obj.transform.parent = null;
 					return obj;
 				} else {
-					GameObject obj = (GameObject)GameObject.Instantiate((GameObject)objs[objs.Count - 1]);
+					GameObject obj = GameObject.Instantiate((GameObject)objs[objs.Count - 1]);
 					States.GameManager.instance.RegisterBehaviour(obj, true, true, true);
 					return obj;
 				}

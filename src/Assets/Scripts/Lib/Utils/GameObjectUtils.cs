@@ -37,7 +37,7 @@ namespace Lib.Utils {
 				throw new MissingComponentException(typeof(T) + " missing.");
 			}
 
-			return component as T;
+			return component;
 		}
 
 		public static T FindObjectOfType<T>() where T : UnityEngine.Component {
@@ -48,7 +48,7 @@ namespace Lib.Utils {
 				throw new MissingComponentException();
 			}
 
-			return component as T;
+			return component;
 		}
 
 		public static GameObject[] FindObjectsWithLayer(int layer) {

@@ -177,7 +177,7 @@ namespace Zalriro.GameData
 
         void PersistGPS()
         {
-            TimeSpan timePlayed = TimeSpan.FromSeconds((double)ModelGame.playedTime);
+            TimeSpan timePlayed = TimeSpan.FromSeconds(ModelGame.playedTime);
 
             var serializedData = SOLLETRO.Utils.JSONCoder.Serialize(ModelGame);
             var encrypted = SOLLETRO.Security.Encrypter.Encrypt(serializedData);
