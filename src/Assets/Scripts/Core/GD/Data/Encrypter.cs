@@ -2,7 +2,7 @@ using Lib.Utils;
 
 namespace SOLLETRO.Security
 {
-	// Hands on to the first commit's EncryptUtils (AES-256 CBC, PKCS7, the IV in front of the data, all in Base64).
+	// Hands on to EncryptUtils (AES-256 CBC, PKCS7, the IV in front of the data, all in Base64).
 	public class Encrypter
 	{
 		public static string Encrypt(string toEncrypt)
