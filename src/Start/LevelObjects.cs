@@ -112,7 +112,7 @@ namespace Zalriro.Start {
 			Collectable<GLLarva>(level, "Larva 2", -0.75f);
 			Collectable<GLLarva>(level, "Larva 3", -1.7f);
 			Collectable<GLHelpBox>(level, "Help Box", -1.25f).message = GLConstants.HELP_MOTOR;
-			Collectable<GLPowerupBox>(level, "Powerup Box", -1.5f).bonusToConsume = 4;
+			Collectable<GLPowerupBox>(level, "Powerup Box", -1.5f).bonusToConsume = GLConstants.BONUS_REFILLBAR;
 		}
 
 		// Steam: a dynamic body on layer 27 (what SteamRotorContact counts) that pushes what its trigger touches.
