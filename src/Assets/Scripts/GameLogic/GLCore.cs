@@ -31,7 +31,7 @@ namespace Zalriro.GameLogic {
         }
 
         private void OnPowerupConsummed(int powerupIndex, bool hasCooldown, bool reset) {
-            if (powerupIndex.Equals(1)) {
+            if (powerupIndex.Equals(GLConstants.BONUS_DIGGINGINFINITE)) {
                 PhysicsMaterial2D frictionMaterial = new PhysicsMaterial2D();
                 frictionMaterial.friction = 0.01f;
                 GetComponent<Collider2D>().sharedMaterial = frictionMaterial;
@@ -41,7 +41,7 @@ namespace Zalriro.GameLogic {
         }
 
         private void OnPowerupEnded(int powerupIndex) {
-            if (powerupIndex.Equals(1)) {
+            if (powerupIndex.Equals(GLConstants.BONUS_DIGGINGINFINITE)) {
                 PhysicsMaterial2D normalMaterial = new PhysicsMaterial2D();
                 normalMaterial.friction = 0.4f;
                 GetComponent<Collider2D>().sharedMaterial = normalMaterial;

@@ -11,7 +11,7 @@ namespace Zalriro.GameLogic
 
 		public override void VPlay(float duration)
 		{
-			index = 0;
+			index = GLConstants.BONUS_SABLIER;
 			_frozen.Clear();
 			_frozen.AddRange(FindObjectsOfType<Mechanism>());
 			base.VPlay(duration);

@@ -15,7 +15,7 @@ namespace Zalriro.GameLogic
 
 		public override void VPlay()
 		{
-			index = 3;
+			index = GLConstants.BONUS_PEREMOMON;
 			base.VPlay();
 			Hold();
 		}

@@ -19,7 +19,7 @@ namespace Zalriro.GameLogic{
 		
 		public override void VPlay(float duration)
 		{
-			index = 1;
+			index = GLConstants.BONUS_DIGGINGINFINITE;
 			GLHero.instance.TurnOff();
 			_jaugeCoeff = GLTerrain.instance.JaugeCoeff;
 			GLTerrain.instance.JaugeCoeff = 0;

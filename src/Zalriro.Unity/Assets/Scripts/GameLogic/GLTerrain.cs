@@ -213,7 +213,7 @@ namespace Zalriro.GameLogic
         private bool DigAt(float x, float y)
         {
             // If the player has remaining digging jauge
-            if (jaugeLevel > 0 || GLHero.instance.IsPowerupActive(1))
+            if (jaugeLevel > 0 || GLHero.instance.IsPowerupActive(GLConstants.BONUS_DIGGINGINFINITE))
             {
                 // We dig the terrain
                 jaugeLevel = Mathf.Clamp(jaugeLevel - (terrain.FingerDig(x, y) * m_jaugeCoeff * JaugeCoeffMult), 0, MAX_DIG);
@@ -296,7 +296,7 @@ namespace Zalriro.GameLogic
         {
             switch (bonusIndex)
             {
-                case 3:
+                case GLConstants.BONUS_PEREMOMON:
                     DeactivateDig();
                     break;
             }

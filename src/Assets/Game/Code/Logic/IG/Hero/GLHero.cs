@@ -326,27 +326,27 @@ namespace Zalriro.GameLogic
 			switch (itemId) {
 
 			case "bonus.freeze":
-				ConsumePowerup(0, "GUI");
+				ConsumePowerup(GLConstants.BONUS_SABLIER, "GUI");
 				break;
 
 			case "bonus.pheromon":
-				ConsumePowerup(3, "GUI");
+				ConsumePowerup(GLConstants.BONUS_PEREMOMON, "GUI");
 				break;
 
 			case "bonus.shield":
-				ConsumePowerup(1, "GUI");
+				ConsumePowerup(GLConstants.BONUS_DIGGINGINFINITE, "GUI");
 				break;
 
 			case "bonus.toolbox":
-				ConsumePowerup(2, "GUI");
+				ConsumePowerup(GLConstants.BONUS_TOOLBOX, "GUI");
 				break;
 
 			case "bonus.refillBar":
-				ConsumePowerup(4, "GUI");
+				ConsumePowerup(GLConstants.BONUS_REFILLBAR, "GUI");
 				break;
 
 			case "bonus.freecam":
-				ConsumePowerup(5, "GUI");
+				ConsumePowerup(GLConstants.BONUS_FREECAM, "GUI");
 				break;
 			}
 		}
@@ -355,16 +355,16 @@ namespace Zalriro.GameLogic
 		{
 			switch (powerupIndex) 
 			{
-				case 0:
+				case GLConstants.BONUS_SABLIER:
 					return m_hourglass.active;
 
-				case 1:
+				case GLConstants.BONUS_DIGGINGINFINITE:
 					return m_shield.active;
 
-				case 2:
+				case GLConstants.BONUS_TOOLBOX:
 					return m_toolbox.active;
 
-				case 3:
+				case GLConstants.BONUS_PEREMOMON:
 					return m_pheromon.active;
 
 				default:
@@ -747,25 +747,25 @@ namespace Zalriro.GameLogic
 
 				switch (bonusIndex)
                 {
-					case 0:
+					case GLConstants.BONUS_SABLIER:
 						execute = ConsumeHourglass(from);
 						break;
 
-					case 1:
+					case GLConstants.BONUS_DIGGINGINFINITE:
 						execute = ConsumeShield(from);
 						break;
 
-					case 2:
+					case GLConstants.BONUS_TOOLBOX:
 						execute = ConsumeToolbox();
 						lauchBonusWheel = false;
 						break;
 
-					case 3:
+					case GLConstants.BONUS_PEREMOMON:
 						execute = ConsumePheromon();
 						lauchBonusWheel = false;
 						break;
 
-					case 4:
+					case GLConstants.BONUS_REFILLBAR:
 						execute = ConsumeShovel();
 						lauchBonusWheel = false;
 						break;
