@@ -73,8 +73,8 @@ namespace Zalriro.GameLogic{
 		public void Win()
 		{
 			score = GetScore( collectedLarvas, timeToFinish );
-			timeToFinish = (int)Mathf.RoundToInt( timeToFinish );
-			minutes = (int)Mathf.FloorToInt( timeToFinish / 60 );
+			timeToFinish = Mathf.RoundToInt( timeToFinish );
+			minutes = Mathf.FloorToInt( timeToFinish / 60 );
 			seconds = (int)Mathf.Round( timeToFinish - (minutes * 60) );
 
 			_level.score = score;
@@ -98,7 +98,7 @@ namespace Zalriro.GameLogic{
 		#region Local Getters
 		private int GetScore( int collectedLarvas, float timeToFinish )
 		{
-			return (int)Mathf.RoundToInt( (500 + (collectedLarvas * 100)) + (Mathf.Clamp( (1000 - (timeToFinish * 4)), 0, float.MaxValue )) );
+			return Mathf.RoundToInt( (500 + (collectedLarvas * 100)) + (Mathf.Clamp( (1000 - (timeToFinish * 4)), 0, float.MaxValue )) );
 		}
 		#endregion
 		

@@ -36,7 +36,7 @@ namespace Zalriro.GameLogic
             {
                 instance = this;
                 CurrentLevelNumber = -1;
-                Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+                Screen.sleepTimeout = SleepTimeout.NeverSleep;
             }
 		}
 
