@@ -91,10 +91,9 @@ namespace Zalriro.InteractiveObject {
         }
 
         public override float GetRotateIconSpeed() {
-            float speed = (objectState == (int)ObjectsStatesName.REWINDING_ACTIVATE ||
+            return (objectState == (int)ObjectsStatesName.REWINDING_ACTIVATE ||
                                        objectState == (int)ObjectsStatesName.DESACTIVATING) ?
                 closeSpeed : openSpeed;
-            return speed;
         }
     }
 }

@@ -77,10 +77,9 @@ namespace Zalriro.GameLogic.Interactive.Doors {
         }
 
         public override float GetRotateIconSpeed() {
-            var speed = (objectState == (int)ObjectsStatesName.REWINDING_ACTIVATE
+            return (objectState == (int)ObjectsStatesName.REWINDING_ACTIVATE
                 || objectState == (int)ObjectsStatesName.DESACTIVATING)
                 ? m_closeSpeed : m_openSpeed;
-            return speed;
         }
     }
 }

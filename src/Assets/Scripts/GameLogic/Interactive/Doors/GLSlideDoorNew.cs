@@ -63,10 +63,9 @@ namespace Zalriro.GameLogic.Interactive.Doors {
         }
 
         public override float GetRotateIconSpeed() {
-            var speed = (objectState == (int)ObjectsStatesName.DESACTIVATING
+            return (objectState == (int)ObjectsStatesName.DESACTIVATING
                 || objectState == (int)ObjectsStatesName.REWINDING_ACTIVATE)
                 ? m_closeSpeed : m_openSpeed;
-            return speed;
         }
     }
 }
