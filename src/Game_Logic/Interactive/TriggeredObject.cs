@@ -93,9 +93,9 @@ namespace Zalriro.GameLogic.Interactive
         protected void ResetIconAngle()
         {
             float angleOffset = transform.localEulerAngles.z;
-            float angleOffset2 = linker.transform.localEulerAngles.z;
+            float linkerAngleOffset = linker.transform.localEulerAngles.z;
 
-            rotatingIcon.transform.localEulerAngles = new Vector3(0, 0, -(angleOffset + angleOffset2));
+            rotatingIcon.transform.localEulerAngles = new Vector3(0, 0, -(angleOffset + linkerAngleOffset));
         }
 
         protected void RotateIcon()
