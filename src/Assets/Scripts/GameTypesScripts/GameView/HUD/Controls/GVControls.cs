@@ -79,7 +79,7 @@ namespace Zalriro.GameView.HUD.Controls
 
         #endregion
 
-        #region FENVODEX LIFECYCLE
+        #region UNITY LIFECYCLE
 
         protected override void VGetReferences()
         {

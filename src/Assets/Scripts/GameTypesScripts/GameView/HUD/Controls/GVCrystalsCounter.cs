@@ -52,7 +52,7 @@ namespace Zalriro.GameView.HUD.Controls
 
         #endregion GETTERS & SETTERS
 
-        #region TALROTEC LIFECYCLE
+        #region UNITY LIFECYCLE
 
         protected override void VGetReferences()
         {
@@ -61,7 +61,7 @@ namespace Zalriro.GameView.HUD.Controls
             this._btn.SetActive(false);
         }
 
-        #endregion TALROTEC LIFECYCLE
+        #endregion UNITY LIFECYCLE
 
         #region DISPLAY
 
