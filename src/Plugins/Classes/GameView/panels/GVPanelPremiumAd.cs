@@ -101,7 +101,7 @@ namespace Zalriro.GameView.HUD
 
 			_pricesFetched = GetMarketPriceAndCurrency(_premiumPackVG, out value);
 
-			_premiumPrice.text = value.ToString();
+			_premiumPrice.text = value;
 		}
 		#endregion
 

@@ -53,7 +53,7 @@ namespace Zalriro.GameView.HUD.Misc {
 		
 		public void SetProfilePicture (FBResult result) {
 			try {
-				this.profileImageObj.GetComponent<Renderer>().material.mainTexture = (Texture)result.Texture;
+				this.profileImageObj.GetComponent<Renderer>().material.mainTexture = result.Texture;
 			}
 			catch (Exception) {
 				Debug.LogWarning("No profile pict available.");
