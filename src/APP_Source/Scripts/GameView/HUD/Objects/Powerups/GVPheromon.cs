@@ -82,10 +82,10 @@ namespace Zalriro.GameView.HUD.Powerups {
 				float distance = delta.magnitude;
 				if (distance > RADIUS) {
 					float requiredLevel = Mathf.Clamp(distance * JAUGE_PER_METER, 0, level);
-					float pwtdForTrail = requiredLevel / JAUGE_PER_METER;
+					float distanceForTrail = requiredLevel / JAUGE_PER_METER;
 
-					Vector2 clampedDelta = Vector2.ClampMagnitude(delta, pwtdForTrail);
-					int iterations = Mathf.FloorToInt(pwtdForTrail / RADIUS);
+					Vector2 clampedDelta = Vector2.ClampMagnitude(delta, distanceForTrail);
+					int iterations = Mathf.FloorToInt(distanceForTrail / RADIUS);
 
 					for (int i = 1; i <= iterations; i++) {
 						float relative = (float)i / (float)iterations;
