@@ -508,10 +508,10 @@ namespace Zalriro.GameView.States
 				case "bonus.freecam":
 				m_panelStart.PreviewPrice = price;
 				break;
-				case "bonus.freeze": m_board.SetPowerupPrice(0, price); break;
-				case "bonus.shield": m_board.SetPowerupPrice(1, price); break;
-				case "bonus.toolbox": m_board.SetPowerupPrice(2, price); break;
-				case "bonus.pheromon": m_board.SetPowerupPrice(3, price); break;
+				case "bonus.freeze": m_board.SetPowerupPrice(GLConstants.BONUS_SABLIER, price); break;
+				case "bonus.shield": m_board.SetPowerupPrice(GLConstants.BONUS_DIGGINGINFINITE, price); break;
+				case "bonus.toolbox": m_board.SetPowerupPrice(GLConstants.BONUS_TOOLBOX, price); break;
+				case "bonus.pheromon": m_board.SetPowerupPrice(GLConstants.BONUS_PEREMOMON, price); break;
 			}	
 		}
 		

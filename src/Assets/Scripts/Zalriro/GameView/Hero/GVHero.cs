@@ -174,7 +174,7 @@ namespace Zalriro.GameView.Hero
 		{
 			switch(powerupIndex)
 			{
-				case 3:
+				case GLConstants.BONUS_PEREMOMON:
 				_animator.SetTrigger("Pheromone Start");
 					break;
 			}
@@ -185,7 +185,7 @@ namespace Zalriro.GameView.Hero
 		{
 			switch(powerupIndex)
 			{
-				case 3:
+				case GLConstants.BONUS_PEREMOMON:
 				_animator.SetTrigger("Pheromone Stop");
 					break;
 			}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Lib.GameEngine.States;
+using Zalriro.GameLogic;
 
 namespace Zalriro.GameView.Misc
 {
@@ -21,27 +22,27 @@ namespace Zalriro.GameView.Misc
 		{
 			switch(index)
 			{
-			case 0:
+			case GLConstants.BONUS_SABLIER:
 				if(bonusType.Equals(PowerupType.HOURGLASS))
 					VLaunch();
 				break;
 
-			case 1:
+			case GLConstants.BONUS_DIGGINGINFINITE:
 				if(bonusType.Equals(PowerupType.SHIELD))
 					VLaunch();
 				break;
 
-			case 2:
+			case GLConstants.BONUS_TOOLBOX:
 				if(bonusType.Equals(PowerupType.TOOLBOX))
 					VLaunch();
 				break;
 
-			case 3:
+			case GLConstants.BONUS_PEREMOMON:
 				if(bonusType.Equals(PowerupType.PHEROMON))
 					VLaunch();
 				break;
 
-			case 5:
+			case GLConstants.BONUS_FREECAM:
 				if(bonusType.Equals(PowerupType.FREECAM))
 					VLaunch();
 				break;

@@ -21,12 +21,12 @@ namespace Zalriro.GameView.HUD.Powerups {
 			gameObject.SetActive(true);
 			string icon = string.Empty;
 			switch (powerupId) {
-				case 5: icon = "scroll-camera"; break;
-				case 4: icon = "digging-bar-unlocked"; break;
-				case 0: icon = "bonus-freeze"; break;
-				case 1: icon = "bonus-invicibility"; break;
-				case 2: icon = "bonus-toolbox"; break;
-				case 3: icon = "bonus-pheronome"; break;
+				case GLConstants.BONUS_FREECAM: icon = "scroll-camera"; break;
+				case GLConstants.BONUS_REFILLBAR: icon = "digging-bar-unlocked"; break;
+				case GLConstants.BONUS_SABLIER: icon = "bonus-freeze"; break;
+				case GLConstants.BONUS_DIGGINGINFINITE: icon = "bonus-invicibility"; break;
+				case GLConstants.BONUS_TOOLBOX: icon = "bonus-toolbox"; break;
+				case GLConstants.BONUS_PEREMOMON: icon = "bonus-pheronome"; break;
 			}
 			m_bonusIcon.SetSprite(icon);
 			m_animator.SetTrigger("Bonus");

@@ -2,6 +2,7 @@ using Lib.GameEngine.States;
 using Lib.GameEngine.Inputs.Interactions;
 using UnityEngine;
 using Lib.InGame.FX.Tween;
+using Zalriro.GameLogic;
 
 namespace Zalriro.GameView.HUD.Controls
 {
@@ -97,7 +98,7 @@ namespace Zalriro.GameView.HUD.Controls
         {
             if (this.OnPowerupAction != null)
             {
-                this.OnPowerupAction(0);
+                this.OnPowerupAction(GLConstants.BONUS_SABLIER);
             }
         }
 
@@ -105,7 +106,7 @@ namespace Zalriro.GameView.HUD.Controls
         {
             if (this.OnPowerupAction != null)
             {
-                this.OnPowerupAction(1);
+                this.OnPowerupAction(GLConstants.BONUS_DIGGINGINFINITE);
             }
         }
 
@@ -113,7 +114,7 @@ namespace Zalriro.GameView.HUD.Controls
         {
             if (this.OnPowerupAction != null)
             {
-                this.OnPowerupAction(2);
+                this.OnPowerupAction(GLConstants.BONUS_TOOLBOX);
             }
         }
 
@@ -121,7 +122,7 @@ namespace Zalriro.GameView.HUD.Controls
         {
            if (this.OnPowerupAction != null)
            {
-               this.OnPowerupAction(3);
+               this.OnPowerupAction(GLConstants.BONUS_PEREMOMON);
            }
         }
 
