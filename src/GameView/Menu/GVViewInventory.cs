@@ -292,27 +292,27 @@ namespace Zalriro.GameView.Menu
 				item.Equipped = Soomla.Store.StoreInventory.IsVirtualGoodEquipped(item.Model.m_id);
 				
 				switch(modelItem.m_bodyPart) {
-					case 0:
+					case BodyParts.Head:
 						go.transform.parent = this._headItems;
-						go.transform.localPosition = new Vector3(headItems.Count * 1.75f, 0, 0);
+						go.transform.localPosition = new Vector3(headItems.Count * GVCustomItem.ITEM_OFFSET, 0, 0);
 						if(headItem == item.Model.m_id) {
 							this.m_ant.Equip(item.Model);
 							this.m_antTuto.Equip(item.Model);
 						}
 						headItems.Add(item);
 						break;
-					case 1:
+					case BodyParts.Mesosoma:
 						go.transform.parent = this._mesosomaItems;
-						go.transform.localPosition = new Vector3(mesosomaItems.Count * 1.75f, 0, 0);
+						go.transform.localPosition = new Vector3(mesosomaItems.Count * GVCustomItem.ITEM_OFFSET, 0, 0);
 						if(mesosomaItem == item.Model.m_id) {
 							this.m_ant.Equip(item.Model);
 							this.m_antTuto.Equip(item.Model);
 						}
 						mesosomaItems.Add(item);
 						break;
-					case 2:
+					case BodyParts.Gaster:
 						go.transform.parent = this._gasterItems;
-						go.transform.localPosition = new Vector3(gasterItems.Count * 1.75f, 0, 0);
+						go.transform.localPosition = new Vector3(gasterItems.Count * GVCustomItem.ITEM_OFFSET, 0, 0);
 						if(gasterItem == item.Model.m_id) {
 							this.m_ant.Equip(item.Model);
 							this.m_antTuto.Equip(item.Model);
@@ -337,7 +337,7 @@ namespace Zalriro.GameView.Menu
 			bool even = length%2 == 0;
 
 			Vector3 pos = new Vector3(0f, container.localPosition.y, container.localPosition.z);
-			pos.x -= length*1.75f/2;
+			pos.x -= length*GVCustomItem.ITEM_OFFSET/2;
 			pos.x += (!even) ? 0.875f : 0;
 
 			return pos;

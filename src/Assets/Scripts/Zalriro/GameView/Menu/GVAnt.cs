@@ -64,13 +64,13 @@ namespace Zalriro.GameView.Menu
 		{
 			switch(item.m_bodyPart)
 			{
-				case 0:
+				case BodyParts.Head:
 					EquipHead(item.SpriteMenu);
 					break;
-				case 1:
+				case BodyParts.Mesosoma:
 					EquipdMesosoma(item.SpriteMenu);
 					break;
-				case 2:
+				case BodyParts.Gaster:
 					EquipGaster(item.SpriteMenu);
 					break;
 			}
@@ -133,18 +133,18 @@ namespace Zalriro.GameView.Menu
 			{
 				switch(customAction)
 				{
-				case 1:
+				case GVViewInventory.SLIDER_MOVED:
 					_animator.SetTrigger("Ant try to reach item");
 					break;
-				case 2:
+				case GVViewInventory.ITEM_EQUIPED:
 					_animator.SetTrigger("Ant buy item");
 					break;
-				case 3:
+				case GVViewInventory.BODYPART_CHANGED:
 					_animator.SetTrigger("Ant switch bodypart");
 					break;
-				case 4:
+				case GVViewInventory.ITEM_BOUGHT:
 					break;
-				case 5:
+				case GVViewInventory.PICTURE:
 					_animator.SetTrigger("Ant cheese");
 					break;
 				}
