@@ -469,7 +469,7 @@ namespace Zalriro.GameView.Menu
 		// Actions
 		void ACT_Back()
 		{
-			GVNavigationManager.GoTo(Zalriro.GameView.Menu.View.Main);
+			GVNavigationManager.GoTo(View.Main);
 		}
 		
 		void ACT_CustomHead()

@@ -115,14 +115,14 @@ namespace Zalriro.GameView.Menu
 		internal override void VStart()
 		{
 			base.VStart();
-			GVPopup currentPopup = GVNavigationManager.GetPopup(global::Zalriro.GameView.Menu.Popup.Languages);
+			GVPopup currentPopup = GVNavigationManager.GetPopup(Popup.Languages);
 			currentPopup.VisibilityChanged += delegate(object sender, PopupVisibilityChangedEventArgs e) {
 				if(e.Visible == true)
 					return;
 				
 				_animator.SetBool("Parameters", false);
 			};
-			currentPopup = GVNavigationManager.GetPopup(global::Zalriro.GameView.Menu.Popup.Settings);
+			currentPopup = GVNavigationManager.GetPopup(Popup.Settings);
 			currentPopup.VisibilityChanged += delegate(object sender, PopupVisibilityChangedEventArgs e) {
 				if(e.Visible == true)
 					return;

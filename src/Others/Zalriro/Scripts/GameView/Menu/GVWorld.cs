@@ -71,12 +71,7 @@ namespace Zalriro.GameView.Menu
 
 		public List<GVLevel> UnlockBonus(string levelId, int bonusTrigger, bool animAlreadyPlayed)
 		{
-			List<GVLevel> toParallax = new List<GVLevel>();
-
-			toParallax = _levelsBonus.UnlockBonus(_worldNumber, levelId, bonusTrigger, animAlreadyPlayed);
-
-			return toParallax;
-
+			return _levelsBonus.UnlockBonus(_worldNumber, levelId, bonusTrigger, animAlreadyPlayed);
 		}
 
 		private void PlayCutScene()
