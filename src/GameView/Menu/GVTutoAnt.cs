@@ -129,18 +129,18 @@ namespace Zalriro.GameView.Menu
 			var lastResult               = GDDataManager.ModelGame.currentLevelData.succeed;
 			
 			var parseInput               = -1;
-			var interpret                = false;
+			var isBonus                  = false;
 			var lastLevelString          = lastLevel;
 			if (lastLevelString.IndexOf("X") != -1)
 			{
-				interpret                = true;
+				isBonus                  = true;
 				lastLevelString          = lastLevelString.TrimEnd('X');
 			}
 			
 			var result = int.TryParse (lastLevelString, out parseInput);
 			if (result) 
 			{
-				parseInput               = interpret ? parseInput * -1 : parseInput;
+				parseInput               = isBonus ? parseInput * -1 : parseInput;
 				
 				var key                  = KEY_PREFIX + parseInput;
 				var hash                 = ToHash(key);
@@ -150,7 +150,7 @@ namespace Zalriro.GameView.Menu
 				    GDDataManager.ModelGame.currentLevelData.succeed &&
 				    TutoLevelsInt.Contains (parseInput)) 
 				{
-					this._textLocalized.LocalizedKey = KEY_BASE + (interpret ? ".bonus" : string.Empty);
+					this._textLocalized.LocalizedKey = KEY_BASE + (isBonus ? ".bonus" : string.Empty);
 					this._animator.SetInteger ("Level", parseInput);
 
 					this.OnAppeared();

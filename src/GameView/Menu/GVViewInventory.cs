@@ -251,10 +251,10 @@ namespace Zalriro.GameView.Menu
 
 		private void TryFindItem(string ItemToFind, GVCustomItem[] items, ref GVCustomItem item)
 		{
-			GVCustomItem GVCustomItem = items.SingleOrDefault(i => i.Model.m_id == ItemToFind);
+			GVCustomItem foundItem = items.SingleOrDefault(i => i.Model.m_id == ItemToFind);
 
-			if(GVCustomItem != null) {
-				item = GVCustomItem;
+			if(foundItem != null) {
+				item = foundItem;
 				return;
 			}
 		}
