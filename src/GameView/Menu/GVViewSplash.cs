@@ -1,6 +1,6 @@
 namespace Zalriro.GameView.Menu
 {
-    // The view of View.Splash, shown while the data loads: no file held one.
+    // The view of View.Splash, shown while the data loads.
     public class GVViewSplash : GVView
     {
     }
