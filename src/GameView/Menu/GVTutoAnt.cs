@@ -275,10 +275,10 @@ namespace Zalriro.GameView.Menu
 		/// <param name="value">String value to compute hash</param>
 		private string ToHash(string value) {			
 			// compute hash from the bytes of the string
-			byte[] passwordowHash = MD5.Create().ComputeHash(StringUtils.GetBytes(value));
+			byte[] hashBytes = MD5.Create().ComputeHash(StringUtils.GetBytes(value));
 			
 			// get string representation of hex values
-			string result = BitConverter.ToString(passwordowHash).Replace("-", string.Empty);
+			string result = BitConverter.ToString(hashBytes).Replace("-", string.Empty);
 			
 			return result;
 		}
