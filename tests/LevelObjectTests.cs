@@ -187,7 +187,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheObjectDeactivatorHidesTheHeroLandingOnIt() {
 			Play("106");
-			GLHero.instance.transform.position = new Vector3(4.8f, -4.9f, 0f);
+			GLHero.instance.transform.position = new Vector3(-8.5f, -3.9f, 0f);
 			Assert.True(Until(() => !GLHero.instance.gameObject.activeSelf, 1f));
 		}
 

@@ -31,7 +31,9 @@ namespace Zalriro.Start {
 	//     blows right below the terrain (below the hero's sensor until it falls) and carries the hero, falling from x 1, off
 	//     the end zone: it dies on Ledge (a GLObstacle, also when it runs down into it) or in a hard fall (Lose).
 	//   Automatic Door (8.5, -4) opens and closes by itself; Propeller (8.5, -0.8) turns; Collider Deactivator (8.5, -1.8)
-	//   drops its collider; Object Deactivator (4.8, -5.3) hides a layer-15 body that falls on it.
+	//   drops its collider; Object Deactivator (-8.5, -4.3) hides a layer-15 body that falls on it. It is over the far left of
+	//   Level/Ground, above the way of the hero that steers left and, dead after its fall, slides along the Ground (the
+	//   stand-in physics has no friction); no way of the hero reaches it.
 	//   The older doors: Old Rotate Door (4.8, -2.3) cycles by itself; `tap Level/Old Door Button/ClickableZone` (-7, -2.3) opens
 	//   or closes Old Slide Door (8.5, -2.8, closed at start).
 	// The steam particle prefab is the resource "Pools/Particles/Steam" (ParticleEmitter2D's pool "Particles").
@@ -96,7 +98,7 @@ namespace Zalriro.Start {
 			GameObject warning = Place(level, "Warning", 1.8f, -0.3f);
 			Place(warning, "Warning Cloud", 0f, 0f).AddComponent<tk2dSpriteAnimator>();
 			Box(Place(level, "Activator", 0f, -1.1f), 0.6f, 0.1f, true).gameObject.AddComponent<ObjectActivator>().objectToActivate = warning;
-			Box(Place(level, "Object Deactivator", 4.8f, -5.3f), 1.4f, 0.2f, false).gameObject.AddComponent<ObjectDeactivator>();
+			Box(Place(level, "Object Deactivator", -8.5f, -4.3f), 1.4f, 0.2f, false).gameObject.AddComponent<ObjectDeactivator>();
 			Box(Place(level, "Collider Deactivator", 8.5f, -1.8f), 0.5f, 0.5f, false).gameObject.AddComponent<ColliderDeactivator>();
 			Place(level, "Propeller", 8.5f, -0.8f).AddComponent<Propeller>().rotationSpeed = 90f;
 
